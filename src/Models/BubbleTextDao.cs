@@ -1,8 +1,6 @@
 using System.Linq;
 using Melsatra;
 using Melsatra.Data;
-using Melsatra.Models;
-using Melsatra.Utils;
 using SQLite4Unity3d;
 using IXNETEC.Business;
 using DbBubbleText = IXNETEC.Models.DB.BubbleText;

@@ -6,7 +6,7 @@ using Melsatra;
 using IXNETEC.Models;
 using IXNETEC.Services;
 using IXNETEC.Business;
-using IXNETEC.Business.Translation;
+using static IXNETEC.Business.Translation;
 
 namespace IXNETEC.Views
 {
