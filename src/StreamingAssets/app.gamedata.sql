@@ -384,23 +384,23 @@ INSERT INTO "trader" VALUES
 (106, 'Nova Sterling', 'Turns quiet markets into loud profits.', 'Legend', 'Premium', 5, '', 'trader_106', 3, 1.0, 0.7, 80, 5, 15, 32, 0.3, 'Gem', 3, 2.0, 0.5, 5, 1.5, 0, 200, 'Hire me and your whole team will earn more.'),
 (107, 'Max Golden', 'Never sleeps, never stops.', 'Legend', 'Premium', 5, '', 'trader_107', 3, 1.0, 0.7, 80, 5, 15, 32, 0.3, 'Gem', 3, 2.0, 0.5, 5, 1.5, 0, 200, 'Nobody naps on my watch. Want me on your team?');
 
--- trader_upgrade: earn_coin (per earn period) and accuracy are the full values at that level
+-- trader_upgrade: earn_coin (per earn period) and accuracy are what the level adds to the trader's base
 INSERT INTO "trader_upgrade" VALUES
-(1, 1, 1, 5, 0.5, 'Coin', 0),
-(2, 1, 2, 10, 0.55, 'Coin', 100),
-(3, 1, 3, 20, 0.6, 'Coin', 300),
-(4, 2, 1, 10, 0.55, 'Coin', 0),
-(5, 2, 2, 20, 0.6, 'Coin', 200),
-(6, 2, 3, 40, 0.65, 'Coin', 600),
-(7, 3, 1, 20, 0.6, 'Coin', 0),
-(8, 3, 2, 40, 0.65, 'Coin', 400),
-(9, 3, 3, 80, 0.7, 'Coin', 1200),
-(10, 4, 1, 40, 0.65, 'Coin', 0),
-(11, 4, 2, 80, 0.7, 'Coin', 800),
-(12, 4, 3, 160, 0.75, 'Coin', 2400),
-(13, 5, 1, 80, 0.7, 'Coin', 0),
-(14, 5, 2, 160, 0.75, 'Coin', 1600),
-(15, 5, 3, 320, 0.8, 'Coin', 4800);
+(1, 1, 1, 0, 0, 'Coin', 0),
+(2, 1, 2, 5, 0.05, 'Coin', 100),
+(3, 1, 3, 15, 0.1, 'Coin', 300),
+(4, 2, 1, 0, 0, 'Coin', 0),
+(5, 2, 2, 10, 0.05, 'Coin', 200),
+(6, 2, 3, 30, 0.1, 'Coin', 600),
+(7, 3, 1, 0, 0, 'Coin', 0),
+(8, 3, 2, 20, 0.05, 'Coin', 400),
+(9, 3, 3, 60, 0.1, 'Coin', 1200),
+(10, 4, 1, 0, 0, 'Coin', 0),
+(11, 4, 2, 40, 0.05, 'Coin', 800),
+(12, 4, 3, 120, 0.1, 'Coin', 2400),
+(13, 5, 1, 0, 0, 'Coin', 0),
+(14, 5, 2, 80, 0.05, 'Coin', 1600),
+(15, 5, 3, 240, 0.1, 'Coin', 4800);
 
 -- trader_skill: one skill per trader (the code uses the first row of a trader)
 INSERT INTO "trader_skill" VALUES
