@@ -1,6 +1,5 @@
 using UnityEngine;
 using Melsatra;
-using IXNETEC.Views;
 
 namespace IXNETEC.Managers
 {
