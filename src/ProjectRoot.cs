@@ -6,7 +6,6 @@ using Melsatra.FacebookService;
 using IXNETEC.Managers;
 using IXNETEC.Models;
 using IXNETEC.Services;
-using Stores;
 
 using SQLite4Unity3d;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Threading;
 using Melsatra;
-using Melsatra.Services;
-using Melsatra.Utils;
 using IXNETEC.Services;
 using IXNETEC.Models;
 using IXNETEC.Views;

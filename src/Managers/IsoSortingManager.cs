@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Melsatra;
-using Melsatra.Services;
-using Melsatra.Utils;
 using IXNETEC.Services;
 
 namespace IXNETEC.Managers

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Melsatra;
+using IXNETEC.Views;
 
 namespace IXNETEC.Managers
 {

@@ -4,8 +4,6 @@ using IXNETEC.Business;
 using System.Collections.Generic;
 using System.Linq;
 using Melsatra;
-using Melsatra.Services;
-using Melsatra.Utils;
 using IXNETEC.Services;
 using IXNETEC.Models;
 using IXNETEC.Views;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Melsatra;
-using Melsatra.Utils;
 using IXNETEC.Services;
 using IXNETEC.Views;
 

@@ -4,11 +4,8 @@ using System;
 using System.Linq;
 using System.Text;
 using IXNETEC.Business;
-using IXNETEC.Business.Cheats;
-using IXNETEC.Controllers;
 using IXNETEC.Managers;
 using IXNETEC.Models;
-using IXNETEC.Utils;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -9,7 +9,6 @@ using System.Reflection;
 using UnityEngine;
 
 using Melsatra;
-using Melsatra.Localize;
 using Melsatra.Data;
 
 using SQLite4Unity3d;

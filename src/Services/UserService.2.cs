@@ -111,7 +111,7 @@ namespace IXNETEC.Services
             return UserAchievementList.FirstOrDefault(x => x.AchievementType == achievementType);
         }
 
-        public void UpdateAchievementAmount(string achievementType, long amount)
+        public void UpdateAchievementAmount(string achievementType, long amount = 1)
         {
             lock (_achievementLock)
             {

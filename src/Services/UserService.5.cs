@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using UnityEngine;
 using IXNETEC.Models;
 using IXNETEC.Business;
-using IXNETEC.Helpers;
 
 namespace IXNETEC.Services
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 
 using Melsatra;
-using Melsatra.Localize;
 using Melsatra.Data;
 
 using IXNETEC.Models;

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Melsatra;
 using Melsatra.Data;
-using Melsatra.Utilities;
 using IXNETEC.Business;
-using IXNETEC.Extensions;
 using IXNETEC.Models;
-using IXNETEC.Utilities;
 using System.Collections.ObjectModel;
 using System.Reflection;
 using SQLite4Unity3d;
@@ -14,7 +11,6 @@ using IXNETEC.Managers;
 using UnityEngine;
 using Translation = IXNETEC.Business.Translation;
 using System.Collections;
-using IXNETEC.Resources;
 
 
 namespace IXNETEC.Services
@@ -211,7 +207,6 @@ namespace IXNETEC.Services
         private Dictionary<string, Dictionary<string, List<int>>>
             _playerCustomTypeToGenderDictionary, _defaultPlayerCustom;
 
-        private Dictionary<int, UserPlayerCustom> _userPlayerCustomDictionary;
         private Dictionary<string, Queue<int>> _unlockMaxCoinPlayerCustom;
         private Dictionary<string, Dictionary<string, int>> _unlockAchievementPlayerCustomDictionary;
 
@@ -234,7 +229,6 @@ namespace IXNETEC.Services
         private List<SkillUpgrade> _SkillUpgradeList;
         private List<UserSkill> _UserSkillList;
 
-        private object _playerSkillLock = new object();
         private List<UserSkill> _PlayerSkillList;
 
         public UserSkill CoinTap, StockTradingLicense, ArtifactTradingLicense, BondTradingLicense,
@@ -324,7 +318,6 @@ namespace IXNETEC.Services
         private SoundManager _SoundManager;
 
         private object _dbLock = new object();
-        private List<PropertyInfo> _PreloadPropertyList;
         #endregion
 
         #region UserStats

@@ -6,7 +6,6 @@ using System.Linq;
 using IXNETEC;
 using IXNETEC.Business;
 using IXNETEC.Models;
-using IXNETEC.Enums;
 using Melsatra;
 
 using System.Linq.Expressions;

@@ -4,7 +4,6 @@ using System;
 using IXNETEC;
 using IXNETEC.Business;
 using IXNETEC.Models;
-using IXNETEC.Enums;
 using Melsatra;
 
 using DG.Tweening;

@@ -5,7 +5,6 @@ using System.Linq;
 using IXNETEC;
 using IXNETEC.Business;
 using IXNETEC.Models;
-using IXNETEC.Enums;
 using Melsatra;
 
 namespace IXNETEC.Views

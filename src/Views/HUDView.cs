@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using AdColony;
-using ConstantData;
 using DG.Tweening;
 using Melsatra;
 using Melsatra.LogService;

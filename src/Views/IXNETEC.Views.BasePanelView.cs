@@ -2,7 +2,6 @@ using DG.Tweening;
 using System;
 using IXNETEC.Managers;
 using IXNETEC.Services;
-using IXNETEC.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

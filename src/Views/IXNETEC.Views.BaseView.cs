@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using IXNETEC.Managers;
 using IXNETEC.Services;
-using IXNETEC.Utils;
-using IXNETEC.Controllers;
 using UnityEngine;
 
 namespace IXNETEC.Views

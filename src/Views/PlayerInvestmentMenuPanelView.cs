@@ -6,9 +6,8 @@ using System.Collections.Specialized;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Pixio;
+using Melsatra;
 using IXNETEC.Business;
-using Assets.Autodesk.Scripts.Utils.Animation;
 
 namespace IXNETEC.Views
 {

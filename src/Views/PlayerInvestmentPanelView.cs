@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using IXNETEC.Business;
-using Pixio;
+using Melsatra;
 
 namespace IXNETEC.Views
 {

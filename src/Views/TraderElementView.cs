@@ -4,7 +4,6 @@ using Melsatra;
 using DG.Tweening;
 using IXNETEC.Business;
 using IXNETEC.Models;
-using IXNETEC.Controllers;
 using System;
 using IXNETEC.Services;
 using Random = UnityEngine.Random;

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine.UI;
 using IXNETEC.Business;
 using System.Linq.Expressions;
-using IXNETEC.Controllers;
 using IXNETEC.Models;
 using IXNETEC.Services;
 using Melsatra;
