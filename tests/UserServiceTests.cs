@@ -1,11 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using IXNETEC;
-using IXNETEC.Managers;
 using IXNETEC.Services;
-using Melsatra;
-using Melsatra.Data;
 using UnityEngine;
 using Xunit;
 
@@ -17,78 +13,16 @@ namespace Tests
     /// </summary>
     public class UserServiceTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        private TTBSQLiteDatabaseService _database;
-
-        public UserServiceTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _folder);
-            EngineLoop.Reset();
-            if (!ApplicationDetails.Has(ApplicationSkin.Default))
-                ApplicationDetails.Add(ApplicationSkin.Default, new IXNETECApplicationDetails { ApplicationVersion = "1.0.0" });
-        }
+        private readonly TestGame _game = new TestGame();
 
         public void Dispose()
         {
-            if (_database != null)
-                _database.Disconnect();
-            EngineLoop.Reset();
-            if (Directory.Exists(_folder))
-                Directory.Delete(_folder, true);
+            _game.Dispose();
         }
 
-        /// <summary>
-        /// ProjectRoot's RegisterDatabase, RegisterUserService and the start of PreloadUserService.
-        /// </summary>
         private UserService Start(out bool firstLaunch)
         {
-            var unitOfWork = new UnitOfWork();
-            SC.RegisterSingleton<IUnitOfWork>(unitOfWork);
-            _database = new TTBSQLiteDatabaseService();
-            _database.Connected += connection =>
-            {
-                IDataAccessObjectExtensionMethods.UnitOfWork = unitOfWork;
-                unitOfWork.Connection = connection;
-                IDataAccessObjectExtensionMethods.Connection = connection;
-            };
-            _database.Init("user.gamedata", "app.gamedata");
-            SC.RegisterSingleton(_database);
-
-            var userService = new UserService();
-            SC.RegisterSingleton(userService);
-            userService.InitLanguage();
-            SC.RegisterSingleton(new GameObject("SoundManager").AddComponent<SoundManager>());
-            SC.RegisterSingleton(new StatisticsService());
-            SC.RegisterSingleton(new SocialService());
-
-            var preload = userService.PreloadAsync();
-            while (preload.MoveNext()) { }
-
-            _database.Connection.BeginTransaction();
-            firstLaunch = userService.CheckFirstLaunch();
-            userService.InitUserData();
-            userService.InitUserPlayer();
-            userService.InitAddAllUserAchievement();
-            userService.InitAddAllUserDecoration();
-            userService.InitUserDecorationType();
-            userService.InitUpdatePlayerSkill();
-            userService.UpdateTraderSkillAmount();
-            userService.InitAddAllUserTrader();
-            userService.InitUserTraderSpot();
-            userService.InitAddAllTraderInvestment();
-            userService.InitAddAllPlayerInvestment();
-            userService.InitAddUserTapEvent();
-            userService.InitAddUserPolice();
-            userService.InitUserMail();
-            userService.InitAddAllNewsRecord();
-            userService.InitUserDecorationTrader();
-            userService.InitUserRecommendTrader();
-            userService.InitAddAllUserBuff();
-            userService.InitUserTutorial();
-            userService.InitAddAllUserPlayerCustom();
-            userService.UpdateCurrentEarnCoin();
-            _database.Connection.Commit();
-            return userService;
+            return _game.StartUserService(out firstLaunch);
         }
 
         [Fact]
@@ -103,7 +37,7 @@ namespace Tests
             userService.EarnCoin(500);
             userService.CommitUnitOfWork();
             userService.CommitDatabase();
-            _database.Disconnect();
+            _game.Database.Disconnect();
 
             userService = Start(out firstLaunch);
             Assert.False(firstLaunch);

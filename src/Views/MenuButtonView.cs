@@ -165,7 +165,7 @@ namespace IXNETEC.Views
     /// Passing null clears every highlight. At most one highlight is ever active, and the HUD buff
     /// text moves whenever any highlight is on.
     /// </summary>
-    public void ToggleHighlight(GameObject highlight)
+    public void ToggleHighlight(GameObject highlight = null)
     {
       PlayerButtonHighlight.SetActive(highlight == PlayerButtonHighlight);
       TraderButtonHighlight.SetActive(highlight == TraderButtonHighlight);

@@ -21,7 +21,8 @@ namespace UnityEngine
         /// <summary>
         /// Each null serialized field of a GameObject or component type gets a new child object,
         /// named after the field, carrying that type; a component an ancestor already carries is
-        /// used instead. Null arrays become empty.
+        /// used instead. Null arrays, lists and strings become empty, as Unity's serializer leaves
+        /// them.
         /// </summary>
         internal static void Fill(Component component)
         {
@@ -32,6 +33,11 @@ namespace UnityEngine
                 {
                     if (field.GetValue(component) == null)
                         field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                }
+                else if (type == typeof(string) || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    if (field.GetValue(component) == null)
+                        field.SetValue(component, type == typeof(string) ? string.Empty : Activator.CreateInstance(type));
                 }
                 else if (typeof(Object).IsAssignableFrom(type) && (Object)field.GetValue(component) == null)
                 {

@@ -70,6 +70,29 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Equal when less than 1e-5 apart, as in Unity.
+        /// </summary>
+        public static bool operator ==(Vector3 a, Vector3 b)
+        {
+            return (a - b).magnitude < 1e-5f;
+        }
+
+        public static bool operator !=(Vector3 a, Vector3 b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Vector3 && this == (Vector3)other;
+        }
+
+        public override int GetHashCode()
+        {
+            return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode();
+        }
+
+        /// <summary>
         /// t is clamped to 0..1.
         /// </summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
