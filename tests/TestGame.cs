@@ -1,120 +1,112 @@
 using System;
 using System.IO;
+using System.Linq;
 using IXNETEC;
 using IXNETEC.Managers;
 using IXNETEC.Services;
 using IXNETEC.Views;
 using Melsatra;
-using Melsatra.Data;
+using Run;
 using UnityEngine;
 
 namespace Tests
 {
     /// <summary>
-    /// The game on a save in its own data folder, started the way ProjectRoot does it:
-    /// StartUserService is the database and the preload, StartViews the managers and views after.
+    /// The game started by the start program's scene builder, on a save in its own data folder,
+    /// with the frame loop stepped by the test.
     /// </summary>
     internal sealed class TestGame : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        private GameTimeManager _gameTimeManager;
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-        public TTBSQLiteDatabaseService Database { get; private set; }
+        private readonly bool _enableCheat;
 
-        public TestGame()
+        /// <summary>
+        /// With enableCheat the skin's EnableCheat is on, as the inspector would set it, which shows
+        /// the cheat buttons (settings, tutorial skip).
+        /// </summary>
+        public TestGame(bool enableCheat = false)
         {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _folder);
-            EngineLoop.Reset();
-            if (!ApplicationDetails.Has(ApplicationSkin.Default))
-                ApplicationDetails.Add(ApplicationSkin.Default, new IXNETECApplicationDetails { ApplicationVersion = "1.0.0" });
+            _enableCheat = enableCheat;
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Folder);
+            Start();
         }
 
-        public void Dispose()
+        public UserService UserService
         {
-            if (_gameTimeManager != null)
-                _gameTimeManager.QuitGame();
-            if (Database != null)
-                Database.Disconnect();
-            EngineLoop.Reset();
-            if (Directory.Exists(_folder))
-                Directory.Delete(_folder, true);
+            get { return SC.Resolve<UserService>(); }
+        }
+
+        public ViewManager ViewManager
+        {
+            get { return SC.Resolve<ViewManager>(); }
         }
 
         /// <summary>
-        /// ProjectRoot's RegisterDatabase, RegisterUserService and PreloadUserService up to the commit.
+        /// A fresh scene, started as the start program starts it.
         /// </summary>
-        public UserService StartUserService(out bool firstLaunch)
+        public void Start()
         {
-            var unitOfWork = new UnitOfWork();
-            SC.RegisterSingleton<IUnitOfWork>(unitOfWork);
-            Database = new TTBSQLiteDatabaseService();
-            Database.Connected += connection =>
-            {
-                IDataAccessObjectExtensionMethods.UnitOfWork = unitOfWork;
-                unitOfWork.Connection = connection;
-                IDataAccessObjectExtensionMethods.Connection = connection;
-            };
-            Database.Init("user.gamedata", "app.gamedata");
-            SC.RegisterSingleton(Database);
-
-            var userService = new UserService();
-            SC.RegisterSingleton(userService);
-            userService.InitLanguage();
-            SC.RegisterSingleton(GameObject.Find("SoundManager").GetComponent<SoundManager>());
-            SC.RegisterSingleton(new StatisticsService());
-            SC.RegisterSingleton(new SocialService());
-
-            var preload = userService.PreloadAsync();
-            while (preload.MoveNext()) { }
-
-            Database.Connection.BeginTransaction();
-            firstLaunch = userService.CheckFirstLaunch();
-            userService.InitUserData();
-            userService.InitUserPlayer();
-            userService.InitAddAllUserAchievement();
-            userService.InitAddAllUserDecoration();
-            userService.InitUserDecorationType();
-            userService.InitUpdatePlayerSkill();
-            userService.UpdateTraderSkillAmount();
-            userService.InitAddAllUserTrader();
-            userService.InitUserTraderSpot();
-            userService.InitAddAllTraderInvestment();
-            userService.InitAddAllPlayerInvestment();
-            userService.InitAddUserTapEvent();
-            userService.InitAddUserPolice();
-            userService.InitUserMail();
-            userService.InitAddAllNewsRecord();
-            userService.InitUserDecorationTrader();
-            userService.InitUserRecommendTrader();
-            userService.InitAddAllUserBuff();
-            userService.InitUserTutorial();
-            userService.InitAddAllUserPlayerCustom();
-            userService.UpdateCurrentEarnCoin();
-            Database.Connection.Commit();
-            return userService;
+            EngineLoop.Reset();
+            SceneBuilder.Start();
+            IXNETECApplicationDetails.CurrentDetails.EnableCheat = _enableCheat;
+            WaitForViews();
         }
 
         /// <summary>
-        /// The rest of PreloadUserService (no tutorial started), the panels hidden as the scene
-        /// has them, then one second of frames, in which the view manager loads the views.
+        /// Frames until a live view manager is registered, and one second more, in which it
+        /// loads the views.
         /// </summary>
-        public ViewManager StartViews()
+        public void WaitForViews()
         {
-            BuildOffice();
-            bool firstLaunch;
-            StartUserService(out firstLaunch);
-            SC.RegisterSingleton(new IAPService());
-            Register<IsoSortingManager>().Init();
-            _gameTimeManager = Register<GameTimeManager>();
-            _gameTimeManager.Init(firstLaunch);
-            Register<EffectManager>().Init();
-            var viewManager = Register<ViewManager>();
-            foreach (var view in viewManager.GetComponentsInChildren<BaseView>())
-                if (view is BasePanelView || view is BaseBottomPanelView)
-                    view.gameObject.SetActive(false);
-            viewManager.Init();
+            Step(1);
+            ViewManager viewManager;
+            while (!SC.TryResolve(out viewManager) || viewManager == null)
+                Step(1);
             Step(30);
-            return viewManager;
+        }
+
+        /// <summary>
+        /// Quits as the player closing the app would, then starts again on the same save.
+        /// </summary>
+        public void Restart()
+        {
+            Application.Quit();
+            Start();
+        }
+
+        /// <summary>
+        /// The tutorial overlay shown now, or null.
+        /// </summary>
+        public TutorialView Tutorial
+        {
+            get { return ViewManager.TutorialListView.GetComponentsInChildren<TutorialView>(true).FirstOrDefault(); }
+        }
+
+        /// <summary>
+        /// A new player: the name dialog's continue, then the name, male, and confirm.
+        /// </summary>
+        public void NewGame(string playerName)
+        {
+            Step(30);
+            Tutorial.OnContinueButtonClick();
+            Step(1);
+            var panel = ViewManager.InitGamePanelView;
+            panel.PlayerNameText.text = playerName;
+            panel.OnPlayerNameChanged();
+            panel.OnMaleButtonClick();
+            panel.OnConfirmButtonClick();
+            Step(30);
+        }
+
+        /// <summary>
+        /// The tutorial's skip button (shown with EnableCheat): every step finished, the player
+        /// named and the HUD up.
+        /// </summary>
+        public void SkipTutorial()
+        {
+            Tutorial.OnSkipTutorialButtonClick();
+            Step(30);
         }
 
         public static void Step(int frames)
@@ -124,23 +116,26 @@ namespace Tests
         }
 
         /// <summary>
-        /// What the on-demand scene cannot make: the decoration slots DecorationListView finds by
-        /// walking the children of the "DecorationContainer".
+        /// Game time passes at 20 frames a second, each with the tick GameTimeManager's real-time
+        /// timer would give, so the game's progress keeps pace with game time.
         /// </summary>
-        private static void BuildOffice()
+        public void Advance(float seconds)
         {
-            var container = new GameObject("DecorationContainer") { tag = "DecorationContainer" };
-            foreach (var name in new[] { "Entertainment", "Decoration Piece", "Wall Piece", "Office Piece", "Office Companion", "Fortune Spot", "Mat", "Boss Fail Spot", "Background", "Boss Spot" })
-                new GameObject(name).transform.SetParent(container.transform);
-            new GameObject("Desk_0").transform.SetParent(container.transform.GetChild(9));
-            new GameObject("Chair_0").transform.SetParent(container.transform.GetChild(9));
+            var gameTimeManager = SC.Resolve<GameTimeManager>();
+            for (var i = 0; i < seconds * 20; i++)
+            {
+                gameTimeManager.TickCallback(null);
+                EngineLoop.Step(0.05f);
+            }
         }
 
-        private static T Register<T>() where T : Component
+        public void Dispose()
         {
-            var manager = GameObject.Find(typeof(T).Name).GetComponent<T>();
-            SC.RegisterSingleton(manager);
-            return manager;
+            if (!EngineLoop.QuitRequested)
+                Application.Quit();
+            EngineLoop.Reset();
+            if (Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
         }
     }
 }

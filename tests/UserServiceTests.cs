@@ -8,8 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// UserService on a real save built from the shipped SQL, registered in SC and started up the
-    /// way ProjectRoot does it.
+    /// The rules the jobs rest on, in UserService on a real save of a started game.
     /// </summary>
     public class UserServiceTests : IDisposable
     {
@@ -20,37 +19,10 @@ namespace Tests
             _game.Dispose();
         }
 
-        private UserService Start(out bool firstLaunch)
-        {
-            return _game.StartUserService(out firstLaunch);
-        }
-
-        [Fact]
-        public void StartUpCreatesTheUserRowsOnAFirstLaunchAndFindsThemOnTheNext()
-        {
-            bool firstLaunch;
-            var userService = Start(out firstLaunch);
-            Assert.True(firstLaunch);
-            var traders = userService.UserTraderList.Count;
-            Assert.True(traders > 0);
-            userService.InitGame("Ann", 101);
-            userService.EarnCoin(500);
-            userService.CommitUnitOfWork();
-            userService.CommitDatabase();
-            _game.Database.Disconnect();
-
-            userService = Start(out firstLaunch);
-            Assert.False(firstLaunch);
-            Assert.Equal("Ann", userService.UserData.PlayerName);
-            Assert.Equal(traders, userService.UserTraderList.Count);
-            Assert.Equal(500 + userService.InitialConfig.InitialCoin, userService.UserData.UserCoin);
-        }
-
         [Fact]
         public void CurrenciesKeepTheirBalancesAndRefuseAShortfall()
         {
-            bool firstLaunch;
-            var userService = Start(out firstLaunch);
+            var userService = _game.UserService;
             var coins = userService.UserData.UserCoin;
 
             userService.EarnCoin(300);
@@ -67,8 +39,7 @@ namespace Tests
         [Fact]
         public void UpgradingATraderSpendsCoinsAndRaisesItsLevelOrRefusesWhenShort()
         {
-            bool firstLaunch;
-            var userService = Start(out firstLaunch);
+            var userService = _game.UserService;
             var duplicateLearning = 0;
             var trader = userService.HireTrader("Coin", 0, ref duplicateLearning);
             var userTrader = userService.UserTraderList.Single(x => x.TraderId == trader.TraderId);

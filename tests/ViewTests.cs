@@ -12,12 +12,13 @@ namespace Tests
     /// </summary>
     public class ViewTests : IDisposable
     {
-        private readonly TestGame _game = new TestGame();
+        private readonly TestGame _game = new TestGame(true);
         private readonly ViewManager _viewManager;
 
         public ViewTests()
         {
-            _viewManager = _game.StartViews();
+            _game.SkipTutorial();
+            _viewManager = _game.ViewManager;
         }
 
         public void Dispose()
