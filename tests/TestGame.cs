@@ -20,6 +20,16 @@ namespace Tests
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
         private readonly bool _enableCheat;
+        private readonly StringWriter _errors = new StringWriter();
+
+        /// <summary>
+        /// What the game logged to standard error since it started: warnings, errors, and the
+        /// exceptions the frame loop caught.
+        /// </summary>
+        public string ErrorLog
+        {
+            get { return _errors.ToString(); }
+        }
 
         /// <summary>
         /// With enableCheat the skin's EnableCheat is on, as the inspector would set it, which shows
@@ -29,6 +39,7 @@ namespace Tests
         {
             _enableCheat = enableCheat;
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", Folder);
+            Console.SetError(_errors);
             Start();
         }
 
