@@ -95,6 +95,10 @@ namespace Run
                 }
             }
 
+            // The name dialog opens with its confirm hidden behind the block, until a name and a
+            // gender are given.
+            viewManager.InitGamePanelView.ConfirmButton.gameObject.SetActive(false);
+
             gameObject.SetActive(true);
         }
 

@@ -201,6 +201,7 @@ public class ProjectRoot : MonoBehaviour
         UserService.InitAddAllUserBuff();
         UserService.InitUserTutorial();
         UserService.InitAddAllUserPlayerCustom();
+        UserService.InitAddAllUserStoreProductBundle();
         UserService.UpdateCurrentEarnCoin();
 
         // commit
