@@ -2,6 +2,7 @@ using IXNETEC.Managers;
 using IXNETEC.Views;
 using Melsatra;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Run
 {
@@ -9,8 +10,9 @@ namespace Run
     /// What the Unity scene held that the code relies on and the engine stand-in's on-demand
     /// scene cannot give: the ProjectRoot object with its inspector values; the office's
     /// decoration slots, which DecorationListView finds by walking the children of the object
-    /// tagged "DecorationContainer" (no art: the slots are empty); and the UI panels under the
-    /// canvas, hidden until shown. Everything else the game looks up is made on demand.
+    /// tagged "DecorationContainer" (no art: the slots are empty); the UI panels under the
+    /// canvas, hidden until shown; and the customisation panel's tab buttons, which it reads as
+    /// arrays. Everything else the game looks up is made on demand.
     /// </summary>
     public static class SceneBuilder
     {
@@ -93,6 +95,17 @@ namespace Run
                     view.transform.SetParent(viewManager.CanvasUI.transform);
                     view.gameObject.SetActive(false);
                 }
+            }
+
+            // PlayerCustomPanelView's tabs by index: Accessory, Head, Body, Fire; each a button
+            // and the highlight shown in its place while the tab is open.
+            var custom = viewManager.PlayerCustomPanelView;
+            custom.BtnTap = new Button[4];
+            custom.ImageTapActive = new Image[4];
+            for (var i = 0; i < 4; i++)
+            {
+                custom.BtnTap[i] = Child(custom.gameObject, "BtnTap" + i).AddComponent<Button>();
+                custom.ImageTapActive[i] = Child(custom.gameObject, "ImageTapActive" + i).AddComponent<Image>();
             }
 
             gameObject.SetActive(true);

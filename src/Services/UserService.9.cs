@@ -762,9 +762,8 @@ namespace IXNETEC.Services
                             case "AutomatedTrading":
                                 // Automated trading pays the buff amount times the tap upgrade
                                 // multiplier every second, as if the player tapped that many
-                                // times.
+                                // times; like a tap's, the coins are credited when the pop ends.
                                 var earnCoin = (int)(userBuff.Amount * CoinTap.CurrentSkillUpgrade.Amount);
-                                EarnCoin(earnCoin, true);
                                 UserPlayer.PopEarnCoin = earnCoin;
                                 break;
                         }

@@ -538,6 +538,11 @@ INSERT INTO "skill_upgrade" VALUES
 (25, 108, 2, 'Learning', 100, 100, 15, 60),
 (26, 108, 3, 'Learning', 200, 200, 15, 60);
 
+-- skill_upgrade: CEO levels 6-120, so that the x10 and x100 level steps land on a level
+WITH RECURSIVE ceo("level") AS (SELECT 6 UNION ALL SELECT "level" + 1 FROM ceo WHERE "level" < 120)
+INSERT INTO "skill_upgrade" ("skill_id", "level", "currency_type", "currency_cost", "amount", "duration", "cooldown_time")
+SELECT 101, "level", 'Learning', "level" * 20, "level" * 4, 0, 0 FROM ceo;
+
 -- trader_investment: what traders offer to buy (ids kept apart from player_investment ids)
 INSERT INTO "trader_investment" VALUES
 (1, 'Tech Shares', 'icon_trader_stock', 'Stock', 'Coin', 20, 10, 1, 10, 5000, 0.2, 30),
