@@ -94,6 +94,8 @@ namespace Run
                     view.gameObject.SetActive(false);
                 }
             }
+            // The police overlay shows one of its background screens: here one, without art.
+            viewManager.PoliceOverlayView.ScreenList.Add(Child(viewManager.PoliceOverlayView.gameObject, "Screen"));
 
             gameObject.SetActive(true);
         }

@@ -292,7 +292,7 @@ namespace IXNETEC.Services
                         }
                         else if(completePortion <= currentTapEvent.CooldownPortion3)
                         {
-                            cooldownMultiplier = currentTapEvent.CooldownPortion3;
+                            cooldownMultiplier = currentTapEvent.CooldownMultiplier3;
                         }
                         // Progress is dropped on failure. RequireAmount and Sequence are kept, so
                         // the same challenge repeats.
@@ -735,7 +735,8 @@ namespace IXNETEC.Services
                         {
                             // Jail lasts AccusePeriod after an ad or a rejected bribe, and twice
                             // as long otherwise. TraderId is 0 after a successful bribe, so no
-                            // jail follows.
+                            // jail follows. The accused trader leaves its seat with the police.
+                            DismissUserTrader(GetUserTraderByTraderId(UserPolice.TraderId), false);
                             JailUserTrader(GetUserTraderByTraderId(UserPolice.TraderId), UserPolice.AdsWatched ? UserPolice.AccusePeriod : UserPolice.AccusePeriod * 2);   
                         }
                         UserPolice.ActionType = "Cooldown";

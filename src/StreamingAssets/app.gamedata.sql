@@ -690,12 +690,12 @@ INSERT INTO "police_config" VALUES
 (3, 3, 2, 1, 2, 2, 3, 0.1, 0.2, 0.4, 0.7, 45, 90),
 (4, 4, 2, 1, 2, 2, 3, 0.1, 0.2, 0.4, 0.7, 60, 120);
 
--- npc_text: what the police and the accused trader say
+-- npc_text: what the police and the accused trader say (the bribe outcomes split at [BREAK])
 INSERT INTO "npc_text" VALUES
 (1, 0, 'PoliceIntro', 'Police! We have questions about your last trade.'),
 (2, 0, 'TraderAccuse', 'It was not me, I swear!'),
-(3, 0, 'PoliceBriberySuccess', 'Looks like a misunderstanding. Have a nice day.'),
-(4, 0, 'PoliceBriberyFail', 'Trying to bribe an officer? You are coming with me.');
+(3, 0, 'PoliceBriberySuccess', 'Looks like a misunderstanding.[BREAK]Have a nice day.'),
+(4, 0, 'PoliceBriberyFail', 'Trying to bribe an officer?[BREAK]You are coming with me.');
 
 -- bubble_text: speech bubbles of the player, traders and the investor (trader_id 0 = anyone)
 INSERT INTO "bubble_text" VALUES
