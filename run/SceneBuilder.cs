@@ -96,6 +96,8 @@ namespace Run
                     view.gameObject.SetActive(false);
                 }
             }
+            // The police overlay shows one of its background screens: here one, without art.
+            viewManager.PoliceOverlayView.ScreenList.Add(Child(viewManager.PoliceOverlayView.gameObject, "Screen"));
 
             // The name dialog opens with its confirm hidden behind the block, until a name and a
             // gender are given.
