@@ -125,7 +125,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every object at once, kills the tweens, clears the input, the quit flag and the
-        /// time: a test can start a fresh game in the same process.
+        /// time, and restarts Random from a fixed seed: a test can start a fresh game in the same
+        /// process, and it plays the same way each time.
         /// </summary>
         public static void Reset()
         {
@@ -143,6 +144,7 @@ namespace UnityEngine
             _fixedTime = 0;
             _frame = 0;
             _fixedSteps = 0;
+            Random.seed = 0;
         }
 
         internal static void SendToAll(string message, object[] args)
