@@ -11,8 +11,9 @@ namespace Run
     /// scene cannot give: the ProjectRoot object with its inspector values; the office's
     /// decoration slots, which DecorationListView finds by walking the children of the object
     /// tagged "DecorationContainer" (no art: the slots are empty); the UI panels under the
-    /// canvas, hidden until shown; and the customisation panel's tab buttons, which it reads as
-    /// arrays. Everything else the game looks up is made on demand.
+    /// canvas, hidden until shown; and the few inspector values the views read as lists or as a
+    /// start state (the police overlay's screen, the customisation panel's tab buttons, the name
+    /// dialog's hidden confirm). Everything else the game looks up is made on demand.
     /// </summary>
     public static class SceneBuilder
     {

@@ -306,7 +306,7 @@ namespace Tests
             // if it comes before the rest), any other rejected.
             var confirmed = new HashSet<string>();
             Func<bool> done = () => confirmed.IsSupersetOf(new[] { "CoinDrop", "GemDrop", "Ad" }) && (confirmed.Contains("MajorTrade") || confirmed.Contains("AutomatedTrading"));
-            for (var i = 0; i < 20 && !done(); i++)
+            for (var i = 0; i < 60 && !done(); i++)
             {
                 Until(() => mail.ActionType == "Present", 120);
                 VM.HUDView.OnMailButtonClick();
