@@ -40,16 +40,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// The rows of a user table after the game's own commits.
-        /// </summary>
-        private List<T> Saved<T>() where T : new()
-        {
-            Us.CommitUnitOfWork();
-            Us.CommitDatabase();
-            return SC.Resolve<TTBSQLiteDatabaseService>().Connection.Table<T>().ToList();
-        }
-
-        /// <summary>
         /// The user_data row of a quit game, read from its file.
         /// </summary>
         private DB.UserData QuitUserData()
@@ -147,9 +137,9 @@ namespace Tests
             StoreItem("RefreshSkill").OnBuyButtonClick();
             Assert.True(Vm.HUDView.List.First(x => x.UserSkill.SkillId == 105).SkillButton.interactable);
 
-            Assert.Equal(gems - 45, Saved<DB.UserData>().Single().UserGem);
-            Assert.Contains(Saved<DB.UserBuff>(), x => x.BuffType == "CoinHold" && x.Amount == 10 && x.RemainTime > 50);
-            Assert.Equal("Idle", Saved<DB.UserSkill>().Single(x => x.SkillId == 105).ActionType);
+            Assert.Equal(gems - 45, _game.Saved<DB.UserData>().Single().UserGem);
+            Assert.Contains(_game.Saved<DB.UserBuff>(), x => x.BuffType == "CoinHold" && x.Amount == 10 && x.RemainTime > 50);
+            Assert.Equal("Idle", _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 105).ActionType);
             Assert.Equal(45, new[] { Us.UserStats.MakeItRainGemSpent, Us.UserStats.PowerOfHoldingGemSpent, Us.UserStats.SkillRefreshGemSpent }.Sum());
         }
 
@@ -172,10 +162,10 @@ namespace Tests
             currencyStore.List[1].OnBuyButtonClick();
             TestGame.Step(5);
 
-            Assert.Equal(1500, Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(1500, _game.Saved<DB.UserData>().Single().UserGem);
             Assert.Equal("1.5K", Vm.HUDView.GemText.text);
             Assert.Equal("+1.5K", Vm.EarnCurrencyPanelView.AmountText.text);
-            Assert.Equal(1500, Saved<DB.UserStats>().Single().GemsBought);
+            Assert.Equal(1500, _game.Saved<DB.UserStats>().Single().GemsBought);
             Assert.False(Vm.StorePanelView.IsPurchasing);
         }
 
@@ -203,10 +193,10 @@ namespace Tests
             Assert.False(panel.gameObject.activeSelf);
             Assert.False(hud.BundleButton.gameObject.activeSelf);
             Assert.True(Vm.EarnTraderOverlayView.gameObject.activeSelf);
-            Assert.Equal(350, Saved<DB.UserData>().Single().UserGem);
-            Assert.Equal(coins + 5000, Saved<DB.UserData>().Single().UserCoin);
-            Assert.True(Saved<DB.UserTrader>().Single(x => x.TraderId == 105).IsOwned);
-            Assert.True(Saved<DB.UserStoreProductBundle>().Single().Purchased);
+            Assert.Equal(350, _game.Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(coins + 5000, _game.Saved<DB.UserData>().Single().UserCoin);
+            Assert.True(_game.Saved<DB.UserTrader>().Single(x => x.TraderId == 105).IsOwned);
+            Assert.True(_game.Saved<DB.UserStoreProductBundle>().Single().Purchased);
         }
 
         [Fact]
@@ -229,7 +219,7 @@ namespace Tests
             Assert.Equal("+" + Converters.ShortenNumberText(vault), Vm.EarnCurrencyPanelView.AmountText.text);
             Assert.False(Vm.HUDView.OfflineVaultButton.gameObject.activeSelf);
             _game.Advance(6);
-            var saved = Saved<DB.UserData>().Single();
+            var saved = _game.Saved<DB.UserData>().Single();
             Assert.Equal(0, saved.OfflineVaultCoin);
             Assert.True(saved.UserCoin >= coins + vault);
         }
@@ -273,8 +263,8 @@ namespace Tests
             settings.OnUnlockAllButtonClick();
             settings.OnResetCurrencyButtonClick();
             TestGame.Step(3);
-            Assert.All(Saved<DB.UserTrader>(), x => Assert.True(x.IsOwned));
-            Assert.Equal(0, Saved<DB.UserData>().Single().UserCoin);
+            Assert.All(_game.Saved<DB.UserTrader>(), x => Assert.True(x.IsOwned));
+            Assert.Equal(0, _game.Saved<DB.UserData>().Single().UserCoin);
             Assert.Equal("0", Vm.HUDView.CoinText.text);
 
             _game.Restart();
@@ -307,9 +297,9 @@ namespace Tests
             Assert.False(panel.gameObject.activeSelf);
             Assert.Equal("IntroDialog", Started());
             Assert.Equal("IntroDialog(Clone)", _game.Tutorial.name);
-            Assert.Equal("Eve", Saved<DB.UserData>().Single().PlayerName);
-            Assert.Equal(201, Saved<DB.UserPlayer>().Single().PlayerCharacterId);
-            Assert.Equal(new[] { 11, 12, 13 }, Saved<DB.UserPlayerCustom>().Where(x => x.Wear).Select(x => x.PlayerCustomId).OrderBy(x => x));
+            Assert.Equal("Eve", _game.Saved<DB.UserData>().Single().PlayerName);
+            Assert.Equal(201, _game.Saved<DB.UserPlayer>().Single().PlayerCharacterId);
+            Assert.Equal(new[] { 11, 12, 13 }, _game.Saved<DB.UserPlayerCustom>().Where(x => x.Wear).Select(x => x.PlayerCustomId).OrderBy(x => x));
         }
 
         [Fact]
@@ -379,7 +369,7 @@ namespace Tests
             Assert.Equal("", Started());
             Assert.Null(_game.Tutorial);
 
-            var saved = Saved<DB.UserTutorial>().ToDictionary(x => x.TutorialName, x => x.ActionType);
+            var saved = _game.Saved<DB.UserTutorial>().ToDictionary(x => x.TutorialName, x => x.ActionType);
             Assert.All(new[] { "AskForNameDialog", "CoinTapHint", "TapEventHint", "GetchaCoinButton", "SellRecommendButton", "PlayerInvestmentDetail", "FinishDialog", "KatchingMomentButton" },
                 x => Assert.Equal("Finished", saved[x]));
             Assert.DoesNotContain("Exception", _game.ErrorLog);
@@ -427,7 +417,7 @@ namespace Tests
             Assert.False(panel.gameObject.activeSelf);
             _game.Advance(2);
             Assert.False(panel.gameObject.activeSelf);
-            Assert.True(Saved<DB.UserData>().Single().BecomeTrillionaire);
+            Assert.True(_game.Saved<DB.UserData>().Single().BecomeTrillionaire);
         }
 
         [Fact]
@@ -463,8 +453,8 @@ namespace Tests
             Vm.StoreProductBundlePanelView.OnBuyButtonClick();
             Assert.True(Vm.AlertPanelView.gameObject.activeSelf);
             Assert.True(Vm.HUDView.BundleButton.gameObject.activeSelf);
-            Assert.Equal(50, Saved<DB.UserData>().Single().UserGem);
-            Assert.False(Saved<DB.UserStoreProductBundle>().Single().Purchased);
+            Assert.Equal(50, _game.Saved<DB.UserData>().Single().UserGem);
+            Assert.False(_game.Saved<DB.UserStoreProductBundle>().Single().Purchased);
 
             HireTrader();
             _game.Advance(5);

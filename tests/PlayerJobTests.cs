@@ -61,15 +61,6 @@ namespace Tests
             Assert.True(condition());
         }
 
-        /// <summary>
-        /// The saved row, after the queued saves are committed.
-        /// </summary>
-        private T Saved<T>(Func<T, bool> match) where T : new()
-        {
-            US.CommitUnitOfWork();
-            return SC.Resolve<TTBSQLiteDatabaseService>().Connection.Table<T>().ToList().Single(match);
-        }
-
         private void AssertClean()
         {
             Assert.DoesNotContain("Exception", _game.ErrorLog);
@@ -143,10 +134,10 @@ namespace Tests
             Assert.Equal(previous, stock.ChartPrice4);
             Assert.Contains(">" + Converters.FloatText(stock.CurrentPrice) + "<", acmeRow.CurrentPriceText.text);
 
-            Assert.Equal(20, Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 201).LotCount);
-            Assert.Equal(stock.CurrentPrice, Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 201).CurrentPrice);
-            Assert.True(Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 202).Unlocked);
-            Assert.Equal(50, Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 301).LotCount);
+            Assert.Equal(20, _game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 201).LotCount);
+            Assert.Equal(stock.CurrentPrice, _game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 201).CurrentPrice);
+            Assert.True(_game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 202).Unlocked);
+            Assert.Equal(50, _game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 301).LotCount);
             AssertClean();
         }
 
@@ -178,9 +169,9 @@ namespace Tests
             Assert.Equal(22, US.GetMaxLot(US.GetPlayerInvestment(201)));
             Assert.Equal(55, US.GetMaxLot(US.GetPlayerInvestment(301)));
 
-            Assert.Equal(112, Saved<DB.UserSkill>(x => x.SkillId == 101).Level);
-            Assert.Equal(1, Saved<DB.UserSkill>(x => x.SkillId == 102).Level);
-            Assert.Equal(1, Saved<DB.UserSkill>(x => x.SkillId == 104).Level);
+            Assert.Equal(112, _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 101).Level);
+            Assert.Equal(1, _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 102).Level);
+            Assert.Equal(1, _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 104).Level);
             AssertClean();
         }
 
@@ -207,7 +198,7 @@ namespace Tests
             Assert.All(buttons, x => Assert.Equal("Active", x.UserSkill.ActionType));
             Assert.False(buttons[0].SkillButton.interactable);
             Assert.Equal("0:15", buttons[1].ActionRemainTimeText.text);
-            Assert.Equal("Active", Saved<DB.UserSkill>(x => x.SkillId == 106).ActionType);
+            Assert.Equal("Active", _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 106).ActionType);
 
             Until(() => buttons.All(x => x.UserSkill.ActionType == "Cooldown"), 30);
             // Katching Moment paid at its end, raised by the Major Trade running then.
@@ -216,7 +207,7 @@ namespace Tests
 
             Until(() => buttons.All(x => x.UserSkill.ActionType == "Idle"), 90);
             Assert.True(buttons[3].SkillButton.interactable);
-            Assert.Equal("Idle", Saved<DB.UserSkill>(x => x.SkillId == 108).ActionType);
+            Assert.Equal("Idle", _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 108).ActionType);
             AssertClean();
         }
 
@@ -254,10 +245,10 @@ namespace Tests
             Assert.Equal(0, VM.DecorationListView.OfficePiece.Transform.childCount);
             Assert.True(officePiece.EmptyContainer.activeSelf);
 
-            Assert.Equal(1, Saved<DB.UserDecorationType>(x => x.DecorationType == "Desk").DecorationId);
-            Assert.Equal(0, Saved<DB.UserDecorationType>(x => x.DecorationType == "Office Piece").DecorationId);
-            Assert.True(Saved<DB.UserDecoration>(x => x.DecorationId == 6).Owned);
-            Assert.True(Saved<DB.UserDecoration>(x => x.DecorationId == 13).Owned);
+            Assert.Equal(1, _game.Saved<DB.UserDecorationType>().Single(x => x.DecorationType == "Desk").DecorationId);
+            Assert.Equal(0, _game.Saved<DB.UserDecorationType>().Single(x => x.DecorationType == "Office Piece").DecorationId);
+            Assert.True(_game.Saved<DB.UserDecoration>().Single(x => x.DecorationId == 6).Owned);
+            Assert.True(_game.Saved<DB.UserDecoration>().Single(x => x.DecorationId == 13).Owned);
             AssertClean();
         }
 
@@ -286,8 +277,8 @@ namespace Tests
             Assert.Equal(1, VM.DecorationListView.OfficeCompanion.Transform.childCount);
             Assert.NotEqual("Active", salesman.ActionType);
 
-            Assert.True(Saved<DB.UserDecoration>(x => x.DecorationId == 17).Owned);
-            Assert.Equal(17, Saved<DB.UserDecorationType>(x => x.DecorationType == "Office Companion").DecorationId);
+            Assert.True(_game.Saved<DB.UserDecoration>().Single(x => x.DecorationId == 17).Owned);
+            Assert.Equal(17, _game.Saved<DB.UserDecorationType>().Single(x => x.DecorationType == "Office Companion").DecorationId);
             AssertClean();
         }
 
@@ -344,7 +335,7 @@ namespace Tests
                 confirmed.Add(kind);
             }
             Assert.True(done());
-            Assert.Equal(confirmed.Count, Saved<DB.UserAchievement>(x => x.AchievementType == "MailCollectCount").Amount);
+            Assert.Equal(confirmed.Count, _game.Saved<DB.UserAchievement>().Single(x => x.AchievementType == "MailCollectCount").Amount);
             AssertClean();
         }
 
@@ -365,7 +356,7 @@ namespace Tests
             Assert.True(VM.PlayerInvestmentPanelView.gameObject.activeSelf);
             Assert.Equal(US.GetPlayerInvestment(record.InvestmentId).InvestmentName, VM.PlayerInvestmentPanelView.NameText.text);
 
-            Assert.Equal(record.InvestmentId, Saved<DB.UserNewsRecord>(x => x.UserNewsRecordId == record.UserNewsRecordId).InvestmentId);
+            Assert.Equal(record.InvestmentId, _game.Saved<DB.UserNewsRecord>().Single(x => x.UserNewsRecordId == record.UserNewsRecordId).InvestmentId);
             AssertClean();
         }
 
@@ -403,8 +394,8 @@ namespace Tests
             Assert.Equal(gems + 5 + 10, US.UserData.UserGem);
             Assert.True(maxCoin.ReachMax.activeSelf);
 
-            Assert.Equal(1, Saved<DB.UserAchievement>(x => x.AchievementType == "TapCount").Rating);
-            Assert.Equal(2, Saved<DB.UserAchievement>(x => x.AchievementType == "MaxCoin").Rating);
+            Assert.Equal(1, _game.Saved<DB.UserAchievement>().Single(x => x.AchievementType == "TapCount").Rating);
+            Assert.Equal(2, _game.Saved<DB.UserAchievement>().Single(x => x.AchievementType == "MaxCoin").Rating);
             AssertClean();
         }
 
@@ -514,13 +505,13 @@ namespace Tests
             Assert.Equal(coins, US.UserData.UserCoin);
             Assert.True(acme.MaxLotBlock.activeSelf);
 
-            Assert.Equal(20, Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 201).LotCount);
-            Assert.False(Saved<DB.UserPlayerInvestment>(x => x.InvestmentId == 202).Unlocked);
-            Assert.Equal(1, Saved<DB.UserSkill>(x => x.SkillId == 101).Level);
-            Assert.Equal(0, Saved<DB.UserSkill>(x => x.SkillId == 102).Level);
-            Assert.Equal(0, Saved<DB.UserAchievement>(x => x.AchievementType == "TapCount").Rating);
-            Assert.True(new[] { 6, 13 }.All(id => !Saved<DB.UserDecoration>(x => x.DecorationId == id).Owned));
-            Assert.True(new[] { 109, 111 }.All(id => Saved<DB.UserPlayerCustom>(x => x.PlayerCustomId == id).Owned == 0));
+            Assert.Equal(20, _game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 201).LotCount);
+            Assert.False(_game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 202).Unlocked);
+            Assert.Equal(1, _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 101).Level);
+            Assert.Equal(0, _game.Saved<DB.UserSkill>().Single(x => x.SkillId == 102).Level);
+            Assert.Equal(0, _game.Saved<DB.UserAchievement>().Single(x => x.AchievementType == "TapCount").Rating);
+            Assert.True(new[] { 6, 13 }.All(id => !_game.Saved<DB.UserDecoration>().Single(x => x.DecorationId == id).Owned));
+            Assert.True(new[] { 109, 111 }.All(id => _game.Saved<DB.UserPlayerCustom>().Single(x => x.PlayerCustomId == id).Owned == 0));
             AssertClean();
         }
     }

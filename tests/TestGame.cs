@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IXNETEC;
@@ -6,6 +7,7 @@ using IXNETEC.Managers;
 using IXNETEC.Services;
 using IXNETEC.Views;
 using Melsatra;
+using Melsatra.Data;
 using Run;
 using UnityEngine;
 
@@ -138,6 +140,17 @@ namespace Tests
                 gameTimeManager.TickCallback(null);
                 EngineLoop.Step(0.05f);
             }
+        }
+
+        /// <summary>
+        /// The rows of a save table after the game's own commits: the unit of work's queued saves,
+        /// then the database transaction.
+        /// </summary>
+        public List<T> Saved<T>() where T : new()
+        {
+            UserService.CommitUnitOfWork();
+            UserService.CommitDatabase();
+            return SC.Resolve<TTBSQLiteDatabaseService>().Connection.Table<T>().ToList();
         }
 
         public void Dispose()

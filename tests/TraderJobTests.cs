@@ -44,25 +44,15 @@ namespace Tests
             get { return Vm.HUDView; }
         }
 
-        /// <summary>
-        /// The rows of a user table after the game's queued saves are committed.
-        /// </summary>
-        private List<T> Saved<T>() where T : new()
-        {
-            Us.CommitUnitOfWork();
-            Us.CommitDatabase();
-            return SC.Resolve<TTBSQLiteDatabaseService>().Connection.Table<T>().ToList();
-        }
-
         private DB.UserTrader SavedTrader(int traderId)
         {
-            return Saved<DB.UserTrader>().Single(x => x.TraderId == traderId);
+            return _game.Saved<DB.UserTrader>().Single(x => x.TraderId == traderId);
         }
 
         private int SavedSpotTraderId(int spot)
         {
-            var userTraderId = Saved<DB.UserTraderSpot>().Single(x => x.Spot == spot).UserTraderId;
-            var row = Saved<DB.UserTrader>().SingleOrDefault(x => x.UserTraderId == userTraderId);
+            var userTraderId = _game.Saved<DB.UserTraderSpot>().Single(x => x.Spot == spot).UserTraderId;
+            var row = _game.Saved<DB.UserTrader>().SingleOrDefault(x => x.UserTraderId == userTraderId);
             return row == null ? 0 : row.TraderId;
         }
 
@@ -223,7 +213,7 @@ namespace Tests
                 Tap();
             TestGame.Step(60);
 
-            var row = Saved<DB.UserData>().Single();
+            var row = _game.Saved<DB.UserData>().Single();
             Assert.Equal(140, row.UserCoin);
             Assert.True(row.UserLearning > 10);
             Assert.Equal("140", Hud.CoinText.text);
@@ -247,7 +237,7 @@ namespace Tests
             var gems = Us.UserData.UserGem;
             UnityEngine.Random.seed = 0;
             Getcha(true);
-            Assert.Equal(gems - 30, Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(gems - 30, _game.Saved<DB.UserData>().Single().UserGem);
             OpenDoor();
             Assert.Equal("Victor Hale", Vm.EarnTraderPanelView.TraderNameText.text);
             Assert.Equal(new[] { 101, 102, 105 }, new[] { 1, 2, 3 }.Select(SavedSpotTraderId));
@@ -272,7 +262,7 @@ namespace Tests
             Assert.Equal(trader.Name, Vm.RecommendTraderPanelView.TraderNameText.text);
             var gems = Us.UserData.UserGem;
             Vm.RecommendTraderPanelView.OnBuyButtonClick();
-            Assert.Equal(gems - trader.RecommendGem, Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(gems - trader.RecommendGem, _game.Saved<DB.UserData>().Single().UserGem);
             Assert.Equal(trader.TraderId, SavedSpotTraderId(2));
             Assert.Equal(trader.Name, Vm.EarnTraderPanelView.TraderNameText.text);
             Assert.False(Hud.RecommendTraderButton.gameObject.activeSelf);
@@ -354,7 +344,7 @@ namespace Tests
             var coins = Us.UserData.UserCoin;
             Hud.OnTraderBuyRecommendButtonClick();
             panel.OnRejectButtonClick();
-            Assert.Equal("None", Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
+            Assert.Equal("None", _game.Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
             Assert.Equal(coins, Us.UserData.UserCoin);
             Assert.False(Hud.TraderBuyButton.gameObject.activeSelf);
 
@@ -373,7 +363,7 @@ namespace Tests
                 coins = Us.UserData.UserCoin;
                 panel.OnBuyButtonClick();
                 Assert.Equal(coins - investment.TotalBuyPrice, Us.UserData.UserCoin);
-                Assert.Equal("Holding", Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
+                Assert.Equal("Holding", _game.Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
 
                 Trading(() => Hud.TraderSellButton.gameObject.activeSelf);
                 Hud.OnTraderSellRecommendButtonClick();
@@ -393,7 +383,7 @@ namespace Tests
                     panel.OnSellButtonClick();
                 _game.Advance(3);
                 Assert.True(Us.UserData.UserCoin >= coins + gain);
-                Assert.Equal("None", Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
+                Assert.Equal("None", _game.Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
                 Assert.False(Hud.TraderSellButton.gameObject.activeSelf);
                 done.Add(recover ? "recover" : loss ? "loss" : "profit");
             }
@@ -458,7 +448,7 @@ namespace Tests
             var gems = Us.UserData.UserGem;
             var cost = int.Parse(row.RescueCostText.text);
             row.OnRescueButtonClick();
-            Assert.Equal(gems - cost, Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(gems - cost, _game.Saved<DB.UserData>().Single().UserGem);
             Assert.Equal("Idle", SavedTrader(other).ActionType);
             Assert.True(row.NormalContainer.activeSelf);
             row.OnSwitchButtonClick();
@@ -479,8 +469,8 @@ namespace Tests
             Assert.True(Hud.SuccessText.gameObject.activeSelf);
             Until(() => tapEvent.ActionType == "Cooldown");
             TestGame.Step(60);
-            Assert.Equal(55, Saved<DB.UserData>().Single().UserGem);
-            Assert.Equal(2, Saved<DB.UserTapEvent>().Single().Sequence);
+            Assert.Equal(55, _game.Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(2, _game.Saved<DB.UserTapEvent>().Single().Sequence);
 
             Until(() => tapEvent.ActionType == "Active");
             for (var i = 0; i < 20; i++)
@@ -493,11 +483,11 @@ namespace Tests
             var coins = Us.UserData.UserCoin;
             Tap();
             TestGame.Step(30);
-            Assert.Equal(coins, Saved<DB.UserData>().Single().UserCoin);
+            Assert.Equal(coins, _game.Saved<DB.UserData>().Single().UserCoin);
 
             Until(() => tapEvent.ActionType == "Active");
             Hud.OnGiveUpButtonClick();
-            Assert.Equal("Complete", Saved<DB.UserTapEvent>().Single().ActionType);
+            Assert.Equal("Complete", _game.Saved<DB.UserTapEvent>().Single().ActionType);
             Assert.True(Hud.FailText.gameObject.activeSelf);
             Until(() => Us.UserPlayer.ActionType == "Disabled");
             Clean();
@@ -520,7 +510,7 @@ namespace Tests
             Hud.OnTraderBuyRecommendButtonClick();
             Vm.TraderInvestmentPanelView.OnBuyButtonClick();
             Assert.True(Vm.CurrencyStorePanelView.gameObject.activeSelf);
-            Assert.Equal("BuyRecommend", Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
+            Assert.Equal("BuyRecommend", _game.Saved<DB.UserTraderInvestment>().Single(x => x.Spot == 1).ActionType);
             Vm.CurrencyStorePanelView.Close();
             TestGame.Step(30);
 
@@ -530,12 +520,12 @@ namespace Tests
             Getcha(false);
             Assert.Equal(coins, Us.UserData.UserCoin);
             Assert.False(Vm.EarnTraderOverlayView.gameObject.activeSelf);
-            Assert.Equal(1, Saved<DB.UserTrader>().Count(x => x.IsOwned));
+            Assert.Equal(1, _game.Saved<DB.UserTrader>().Count(x => x.IsOwned));
             Assert.Equal(1, SavedTrader(101).Level);
             Assert.False(Vm.CurrencyStorePanelView.gameObject.activeSelf);
             Getcha(true);
             Assert.True(Vm.CurrencyStorePanelView.gameObject.activeSelf);
-            Assert.Equal(0, Saved<DB.UserData>().Single().UserGem);
+            Assert.Equal(0, _game.Saved<DB.UserData>().Single().UserGem);
             Clean();
         }
     }
