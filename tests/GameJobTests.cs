@@ -76,19 +76,6 @@ namespace Tests
             TestGame.Step(5);
         }
 
-        /// <summary>
-        /// The settings' earn-currency cheat; its trillion coins bring up the trillionaire panel,
-        /// which is confirmed once its button shows.
-        /// </summary>
-        private void EarnCurrencyCheat()
-        {
-            Vm.HUDView.OnSettingButtonClick();
-            Vm.SettingPanelView.OnEarnCurrencyButtonClick();
-            _game.Advance(1);
-            TestGame.Step(150);
-            Vm.TrillionairePanelView.OnConfirmButtonClick();
-        }
-
         private StoreElementView StoreItem(string productType)
         {
             return Vm.StorePanelView.List.First(x => x.StoreProduct.ProductType == productType);
@@ -110,7 +97,7 @@ namespace Tests
         public void TheStoreSellsItsGemItems()
         {
             _game.SkipTutorial();
-            EarnCurrencyCheat();
+            _game.EarnCurrencyCheat();
             Vm.MenuButtonView.OnPlayerButtonClick();
             Vm.PlayerSkillMenuPanelView.GetComponentsInChildren<PlayerSkillElementView>(true).First(x => x.UserSkill.SkillId == 105).OnUpgradeButtonClick();
             Vm.PlayerSkillMenuPanelView.OnCloseButtonClick();

@@ -41,19 +41,6 @@ namespace Tests
             get { return _game.ViewManager; }
         }
 
-        /// <summary>
-        /// The settings' cheat button (a trillion coins, 10000 gems and learning), then the
-        /// trillionaire panel it brings, confirmed.
-        /// </summary>
-        private void Cheat()
-        {
-            VM.HUDView.OnSettingButtonClick();
-            VM.SettingPanelView.OnEarnCurrencyButtonClick();
-            VM.SettingPanelView.OnCloseButtonClick();
-            _game.Advance(2);
-            VM.TrillionairePanelView.OnConfirmButtonClick();
-        }
-
         private void Until(Func<bool> condition, int seconds)
         {
             for (var i = 0; i < seconds && !condition(); i++)
@@ -80,7 +67,7 @@ namespace Tests
         [Fact]
         public void PlayerInvestmentsAreUnlockedBoughtAndSoldAndTheirPricesMove()
         {
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnPlayerInvestmentButtonClick();
             VM.PlayerInvestmentMenuPanelView.OnBuyPlayerInvestmentButtonClick();
             var buy = VM.BuyPlayerInvestmentPanelView;
@@ -155,7 +142,7 @@ namespace Tests
             TestGame.Step(10);
             Assert.Equal("Earn 448 Coins Per Tap", VM.PlayerSkillMenuPanelView.CoinTapText.text);
 
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnPlayerInvestmentButtonClick();
             VM.PlayerInvestmentMenuPanelView.OnBuyPlayerInvestmentButtonClick();
             var buy = VM.BuyPlayerInvestmentPanelView;
@@ -178,7 +165,7 @@ namespace Tests
         [Fact]
         public void ActiveSkillsRunForTheirDurationThenCoolDown()
         {
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnPlayerButtonClick();
             var skills = VM.PlayerSkillMenuPanelView.List;
             for (var i = 0; i < 4; i++)
@@ -214,7 +201,7 @@ namespace Tests
         [Fact]
         public void DecorationsAreBoughtSwitchedAndRemovedAndTheOfficeRedraws()
         {
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnDecorationButtonClick();
             var slots = VM.DecorationMenuPanelView.List;
             var desk = slots.Single(x => x.UserDecorationType.DecorationType == "Desk");
@@ -266,7 +253,7 @@ namespace Tests
             Assert.False(panel.gameObject.activeSelf);
             Assert.False(VM.HUDView.DecorationOfferButton.gameObject.activeSelf);
 
-            Cheat();
+            _game.EarnCurrencyCheat();
             Until(() => salesman.ActionType == "Active", 120);
             VM.HUDView.OnDecorationOfferButtonClick();
             var coins = US.UserData.UserCoin;
@@ -384,7 +371,7 @@ namespace Tests
             Assert.False(taps.RewardButton.gameObject.activeSelf);
             VM.AchievementMenuPanelView.OnCloseButtonClick();
 
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.HUDView.OnAchievementButtonClick();
             var maxCoin = rows.Single(x => x.UserAchievement.AchievementType == "MaxCoin");
             gems = US.UserData.UserGem;
@@ -402,7 +389,7 @@ namespace Tests
         [Fact]
         public void PlayerLooksAreClaimedBoughtWornAndKeptWithTheNewName()
         {
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnPlayerButtonClick();
             VM.PlayerSkillMenuPanelView.OnPlayerCustomButtonClick();
             var panel = VM.PlayerCustomPanelView;
@@ -496,7 +483,7 @@ namespace Tests
             Assert.True(VM.CurrencyStorePanelView.gameObject.activeSelf);
             VM.CurrencyStorePanelView.Close();
 
-            Cheat();
+            _game.EarnCurrencyCheat();
             VM.MenuButtonView.OnPlayerInvestmentButtonClick();
             VM.PlayerInvestmentMenuPanelView.OnBuyPlayerInvestmentButtonClick();
             acme.OnBuyButtonClick();

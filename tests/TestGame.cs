@@ -143,6 +143,21 @@ namespace Tests
         }
 
         /// <summary>
+        /// The settings' earn-currency cheat (shown with EnableCheat): a trillion coins, gems and
+        /// learning; the settings closed, then the trillionaire panel the coins bring, confirmed.
+        /// </summary>
+        public void EarnCurrencyCheat()
+        {
+            ViewManager.HUDView.OnSettingButtonClick();
+            ViewManager.SettingPanelView.OnEarnCurrencyButtonClick();
+            ViewManager.SettingPanelView.OnCloseButtonClick();
+            Advance(2);
+            var trillionaire = ViewManager.TrillionairePanelView;
+            if (trillionaire != null && trillionaire.gameObject.activeSelf)
+                trillionaire.OnConfirmButtonClick();
+        }
+
+        /// <summary>
         /// The rows of a save table after the game's own commits: the unit of work's queued saves,
         /// then the database transaction.
         /// </summary>

@@ -83,20 +83,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// The settings' cheat buttons: currency given (the trillionaire panel it brings is
-        /// confirmed), or all currency taken.
+        /// The settings' reset-currency cheat: all currency taken.
         /// </summary>
-        private void Cheat(bool earn = true)
+        private void ResetCurrencyCheat()
         {
             Hud.OnSettingButtonClick();
-            if (earn)
-                Vm.SettingPanelView.OnEarnCurrencyButtonClick();
-            else
-                Vm.SettingPanelView.OnResetCurrencyButtonClick();
+            Vm.SettingPanelView.OnResetCurrencyButtonClick();
             Vm.SettingPanelView.OnCloseButtonClick();
             _game.Advance(6);
-            if (Vm.TrillionairePanelView != null && Vm.TrillionairePanelView.gameObject.activeSelf)
-                Vm.TrillionairePanelView.OnConfirmButtonClick();
         }
 
         /// <summary>
@@ -140,7 +134,7 @@ namespace Tests
         {
             _game.SkipTutorial();
             if (cheat)
-                Cheat();
+                _game.EarnCurrencyCheat();
             Vm.MenuButtonView.OnTraderButtonClick();
             Hire(false);
         }
@@ -254,7 +248,7 @@ namespace Tests
             FirstTrader(false);
             // Starting again cuts the visitor's first wait of a new save (600 s) to its cooldown.
             _game.Restart();
-            Cheat();
+            _game.EarnCurrencyCheat();
 
             Until(() => Hud.RecommendTraderButton.gameObject.activeSelf);
             var trader = Us.UserRecommendTrader.Trader;
@@ -289,7 +283,7 @@ namespace Tests
             Assert.EndsWith(" 2", element.TraderLevelText.text);
             Assert.Equal("300", element.UpgradeCostText.text);
 
-            Cheat();
+            _game.EarnCurrencyCheat();
             Vm.MenuButtonView.OnTraderButtonClick();
             element.OnUpgradeButtonClick();
             Assert.Equal(3, SavedTrader(101).Level);
@@ -440,11 +434,11 @@ namespace Tests
             Vm.TraderMenuPanelView.List.Single(x => x.UserTraderSpot.Spot == spot).OnSwitchButtonClick();
             var row = Vm.SwitchTraderMenuPanelView.List.Single(x => x.UserTrader.TraderId == other);
             Assert.True(row.JailContainer.activeSelf);
-            Cheat(false);
+            ResetCurrencyCheat();
             row.OnRescueButtonClick();
             Assert.True(Vm.CurrencyStorePanelView.gameObject.activeSelf);
             Assert.Equal("Jail", SavedTrader(other).ActionType);
-            Cheat();
+            _game.EarnCurrencyCheat();
             var gems = Us.UserData.UserGem;
             var cost = int.Parse(row.RescueCostText.text);
             row.OnRescueButtonClick();
@@ -506,7 +500,7 @@ namespace Tests
                 Vm.TraderInvestmentPanelView.OnRejectButtonClick();
             }
             Vm.TraderInvestmentPanelView.OnCloseButtonClick();
-            Cheat(false);
+            ResetCurrencyCheat();
             Hud.OnTraderBuyRecommendButtonClick();
             Vm.TraderInvestmentPanelView.OnBuyButtonClick();
             Assert.True(Vm.CurrencyStorePanelView.gameObject.activeSelf);
