@@ -144,6 +144,7 @@ namespace Tests
             Assert.True(currencyStore.gameObject.activeSelf);
             Assert.Equal("Not enough Gem", currencyStore.TitleText.text);
             Assert.Equal(new[] { "gems_100", "gems_1500" }, currencyStore.List.Select(x => x.StoreProduct.Sku));
+            Assert.Equal("1,500 gems\n50% more", currencyStore.List[1].NameText.text);
 
             SC.Resolve<IAPService>().PayNextPurchase();
             currencyStore.List[1].OnBuyButtonClick();
@@ -293,10 +294,22 @@ namespace Tests
         public void TheTutorialUnlocksTheGameStepByStep()
         {
             _game.NewGame("Ann");
+            _game.Restart();
+            Assert.Equal("IntroDialog", Started());
             Continue();
             Continue();
             Assert.True(Vm.HUDView.TapButton.gameObject.activeSelf);
+            Assert.Equal("CoinTapHint", Started());
+            Assert.Equal("CoinTapHint(Clone)", _game.Tutorial.name);
+            for (var i = 0; i < 300 && Us.UserData.UserCoin < 100; i++)
+            {
+                Vm.HUDView.OnTapButtonPointerDown();
+                Vm.HUDView.OnTapButtonPointerUp();
+                TestGame.Step(2);
+            }
+            TestGame.Step(10);
             Assert.Equal("PlayerSkillMenuDialog", Started());
+            Assert.Equal("PlayerSkillMenuDialog(Clone)", _game.Tutorial.name);
             Assert.Equal(Vector3.zero, Vm.MenuButtonView.Content.transform.localScale);
             Continue();
             Assert.Equal(Vector3.one, Vm.MenuButtonView.Content.transform.localScale);

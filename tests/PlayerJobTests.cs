@@ -430,7 +430,7 @@ namespace Tests
         [Fact]
         public void JobsAreRefusedShortOfCurrencyOrTarget()
         {
-            // 100 coins, 50 gems, 10 learning.
+            // 0 coins, 50 gems, 10 learning.
             VM.MenuButtonView.OnPlayerInvestmentButtonClick();
             VM.PlayerInvestmentMenuPanelView.OnBuyPlayerInvestmentButtonClick();
             var buy = VM.BuyPlayerInvestmentPanelView;
@@ -441,7 +441,7 @@ namespace Tests
             VM.PlayerInvestmentPanelView.OnSellButtonClick();
             VM.PlayerInvestmentPanelView.OnCloseButtonClick();
             Assert.False(buy.StockList[1].BuyButton.gameObject.activeSelf);
-            Assert.Equal(100, US.UserData.UserCoin);
+            Assert.Equal(0, US.UserData.UserCoin);
             Assert.Equal(10, US.UserData.UserLearning);
 
             VM.HUDView.OnAchievementButtonClick();

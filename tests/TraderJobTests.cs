@@ -208,9 +208,9 @@ namespace Tests
             TestGame.Step(60);
 
             var row = _game.Saved<DB.UserData>().Single();
-            Assert.Equal(140, row.UserCoin);
+            Assert.Equal(40, row.UserCoin);
             Assert.True(row.UserLearning > 10);
-            Assert.Equal("140", Hud.CoinText.text);
+            Assert.Equal("40", Hud.CoinText.text);
             Assert.Equal(row.UserLearning.ToString(), Hud.LearningText.text);
             Clean();
         }
@@ -218,7 +218,7 @@ namespace Tests
         [Fact]
         public void HiresWithCoinsAndGemsSeatTheNewTradersWhoWalkIn()
         {
-            FirstTrader(false);
+            FirstTrader(true);
             Assert.Equal("Sam Rivers", Vm.EarnTraderPanelView.TraderNameText.text);
 
             var coins = Us.UserData.UserCoin;
@@ -274,7 +274,7 @@ namespace Tests
         [Fact]
         public void UpgradesRaiseTheLevelAndTheNextCostUpToTheMaximum()
         {
-            FirstTrader(false);
+            FirstTrader(true);
             var element = Vm.TraderMenuPanelView.List[0];
             var coins = Us.UserData.UserCoin;
             element.OnUpgradeButtonClick();
@@ -283,8 +283,6 @@ namespace Tests
             Assert.EndsWith(" 2", element.TraderLevelText.text);
             Assert.Equal("300", element.UpgradeCostText.text);
 
-            _game.EarnCurrencyCheat();
-            Vm.MenuButtonView.OnTraderButtonClick();
             element.OnUpgradeButtonClick();
             Assert.Equal(3, SavedTrader(101).Level);
             Assert.False(element.UpgradeButton.gameObject.activeSelf);

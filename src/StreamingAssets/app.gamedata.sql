@@ -371,7 +371,7 @@ INSERT INTO "general_config" VALUES
 
 -- initial_config: the start of a new save; trader 101 is the first hire
 INSERT INTO "initial_config" VALUES
-(1, 100, 50, 10, 101, 20, 3);
+(1, 0, 50, 10, 101, 20, 3);
 
 -- trader: ranks 1-5 as the collection shows them; 105-107 are Premium (the hire menu previews
 -- three distinct premium traders) and can be offered by the visitor for gems
@@ -721,9 +721,9 @@ INSERT INTO "store_product" VALUES
 (1, 'Coin Rain', 'Coin', 0, 600, '', 'Get [AMOUNT] coins at once.', '', 'Gem', 10, 'store_coin', 0, ''),
 (2, 'Power of Holding', 'CoinHold', 60, 10, '', 'Hold your finger down to tap 10 times a second for 60 seconds.', '', 'Gem', 20, 'store_coin_hold', 0, ''),
 (3, 'Skill Refresh', 'RefreshSkill', 0, 0, '', 'All player skills are ready again.', '', 'Gem', 15, 'store_refresh', 0, ''),
-(4, 'Handful of Gems', 'Gem', 0, 100, '', '[AMOUNT] gems', 'gems_100', 'IAP', 0.99, 'store_gem_1', 0, ''),
-(5, 'Pile of Gems', 'Gem', 0, 600, '+20%', '[AMOUNT] gems[NEW_LINE]20% more', 'gems_600', 'IAP', 4.99, 'store_gem_2', 0, ''),
-(6, 'Chest of Gems', 'Gem', 0, 1500, '+50%', '[AMOUNT] gems[NEW_LINE]50% more', 'gems_1500', 'IAP', 9.99, 'store_gem_3', 0, ''),
+(4, 'Handful of Gems', 'Gem', 0, 100, '', '100 gems', 'gems_100', 'IAP', 0.99, 'store_gem_1', 0, ''),
+(5, 'Pile of Gems', 'Gem', 0, 600, '+20%', '600 gems[NEW_LINE]20% more', 'gems_600', 'IAP', 4.99, 'store_gem_2', 0, ''),
+(6, 'Chest of Gems', 'Gem', 0, 1500, '+50%', '1,500 gems[NEW_LINE]50% more', 'gems_1500', 'IAP', 9.99, 'store_gem_3', 0, ''),
 (7, 'Starter Bundle', 'Bundle', 0, 0, '', 'Gems, coins and a star trader.', 'bundle_starter', 'IAP', 4.99, 'store_bundle', 86400, '20');
 
 -- store_product_bundle: what the bundle grants (a currency amount, or a trader)
