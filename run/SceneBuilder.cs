@@ -126,8 +126,9 @@ namespace Run
         }
 
         /// <summary>
-        /// One skin: the version, no cheats, and empty plugin ids, so the game's own empty-id
-        /// branches leave out the ad and attribution services.
+        /// One skin: the version, no cheats, a placeholder AdColony app id, so the game registers
+        /// its ad service (the stand-in, which has no ad), and the other plugin ids empty, so the
+        /// game's own empty-id branch leaves out attribution.
         /// </summary>
         private static IXNETECApplicationDetails Details()
         {
@@ -147,7 +148,7 @@ namespace Run
         {
             return new PluginInfo
             {
-                AdColonyInfo = new AdColonyInfo { AppId = string.Empty, SecretKey = string.Empty, ZoneID = string.Empty },
+                AdColonyInfo = new AdColonyInfo { AppId = "placeholder", SecretKey = string.Empty, ZoneID = string.Empty },
                 AdjustInfo = new AdjustInfo { AppToken = string.Empty },
                 OneSignalInfo = new OneSignalInfo { AppId = string.Empty, GoogleProjectId = string.Empty }
             };

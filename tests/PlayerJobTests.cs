@@ -280,29 +280,27 @@ namespace Tests
             Assert.Equal("Present", mail.ActionType);
             Assert.True(VM.HUDView.MailButton.gameObject.activeSelf);
 
-            // Each kind of gift is confirmed once (the buffs: whichever comes first, and the other
-            // if it comes before the rest), any other rejected.
+            // With no ad ready, each kind of gift is confirmed once (the buffs: whichever comes
+            // first, and the other if it comes before the rest), any other rejected; none asks for
+            // an ad, not even once the ad gift's own cooldown is over.
             var confirmed = new HashSet<string>();
-            Func<bool> done = () => confirmed.IsSupersetOf(new[] { "CoinDrop", "GemDrop", "Ad" }) && (confirmed.Contains("MajorTrade") || confirmed.Contains("AutomatedTrading"));
+            var adGiftDue = false;
+            Func<bool> done = () => adGiftDue && confirmed.IsSupersetOf(new[] { "CoinDrop", "GemDrop" }) && (confirmed.Contains("MajorTrade") || confirmed.Contains("AutomatedTrading"));
             for (var i = 0; i < 60 && !done(); i++)
             {
+                var due = US.UserData.AdsGemRemainTime == 0 && mail.ActionType == "Cooldown";
                 Until(() => mail.ActionType == "Present", 120);
+                adGiftDue |= due;
                 VM.HUDView.OnMailButtonClick();
                 var gift = mail.Mail;
-                var kind = gift.WatchAds ? "Ad" : gift.MailType;
+                var kind = gift.MailType;
+                Assert.False(gift.WatchAds);
                 if (confirmed.Contains(kind))
                 {
                     panel.OnRejectButtonClick();
                     Assert.Equal("Cooldown", mail.ActionType);
                     Assert.False(VM.HUDView.MailButton.gameObject.activeSelf);
                     continue;
-                }
-                if (gift.WatchAds)
-                {
-                    // No ad is ever ready: the watch button marks it watched and shows the gift.
-                    Assert.True(panel.AdsContainer.activeSelf);
-                    panel.OnWatchButtonClick();
-                    Assert.True(panel.NormalContainer.activeSelf);
                 }
                 var coins = US.UserData.UserCoin;
                 var gems = US.UserData.UserGem;
@@ -322,6 +320,21 @@ namespace Tests
                 confirmed.Add(kind);
             }
             Assert.True(done());
+
+            // An ad made ready, the ad gift comes next: the ad watched, its gems are paid.
+            SC.Resolve<AdColonyService>().MakeAdAvailable();
+            Until(() => mail.ActionType == "Present", 120);
+            VM.HUDView.OnMailButtonClick();
+            Assert.True(mail.Mail.WatchAds);
+            Assert.True(panel.AdsContainer.activeSelf);
+            panel.OnWatchButtonClick();
+            Assert.True(panel.NormalContainer.activeSelf);
+            var adGems = US.UserData.UserGem;
+            var adAmount = panel.AmountText.text;
+            panel.OnConfirmButtonClick();
+            _game.Advance(3);
+            Assert.Equal("+" + (_game.Saved<DB.UserData>().Single().UserGem - adGems), adAmount);
+            confirmed.Add("Ad");
             Assert.Equal(confirmed.Count, _game.Saved<DB.UserAchievement>().Single(x => x.AchievementType == "MailCollectCount").Amount);
             AssertClean();
         }

@@ -151,6 +151,20 @@ namespace Tests
         }
 
         /// <summary>
+        /// The settled police panel is closed; when the officer has left, the accused sits in jail
+        /// for the given number of accuse periods, less its jail-time buff and the second since.
+        /// </summary>
+        private void Jailed(int traderId, int periods)
+        {
+            var sentence = (int)Math.Ceiling(Us.UserPolice.AccusePeriod * periods * Us.GetBuffJailTimeReduce(Us.GetUserTraderByTraderId(traderId)));
+            Vm.PolicePanelView.OnCloseButtonClick();
+            Until(() => Us.UserPolice.ActionType == "Cooldown");
+            var trader = SavedTrader(traderId);
+            Assert.Equal("Jail", trader.ActionType);
+            Assert.InRange(trader.ActionRemainTime, sentence - 2, sentence);
+        }
+
+        /// <summary>
         /// Game seconds pass, the player tapping, until done holds; an officer who comes meanwhile
         /// is bribed away.
         /// </summary>
@@ -410,13 +424,19 @@ namespace Tests
             var spot = Us.GetUserTraderSpot(Us.GetUserTraderByTraderId(accused)).Spot;
             Bribe(12);
             Assert.True(police.FailContainer.activeSelf);
+            Assert.False(police.AdsButton.gameObject.activeSelf);
+            Jailed(accused, 2);
+            Assert.Equal(0, SavedSpotTraderId(spot));
+
+            SC.Resolve<AdColonyService>().MakeAdAvailable();
+            TradeUntilPolice();
+            accused = Us.UserPolice.TraderId;
+            Bribe(12);
+            Assert.True(police.AdsButton.gameObject.activeSelf);
             police.OnAdsButtonClick();
             Assert.True(police.AdsWatchedContainer.activeSelf);
             Assert.False(police.AdsButton.gameObject.activeSelf);
-            police.OnCloseButtonClick();
-            Until(() => Us.UserPolice.ActionType == "Cooldown");
-            Assert.Equal("Jail", SavedTrader(accused).ActionType);
-            Assert.Equal(0, SavedSpotTraderId(spot));
+            Jailed(accused, 1);
 
             TradeUntilPolice();
             var other = Us.UserPolice.TraderId;

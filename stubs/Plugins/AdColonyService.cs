@@ -1,5 +1,6 @@
-// Stand-in for the game's video-ad service over the AdColony SDK (ads cannot be had here): an ad
-// is never ready, so playing one ends at once with no reward.
+// Stand-in for the game's video-ad service over the AdColony SDK (ads cannot be had here): no ad
+// is ever ready, so playing one starts nothing. Only a test's own call to MakeAdAvailable readies
+// one ad, which the next PlayV4VCAd plays to its end.
 using System;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ namespace IXNETEC.Services
         private Action<bool, string> _onAdAvailabilityChange;
         private Action _onVideoStarted;
         private Action<bool> _onVideoFinished;
+        private bool _adAvailable;
 
         public void Init()
         {
@@ -18,14 +20,40 @@ namespace IXNETEC.Services
 
         public bool IsV4VCAvailable()
         {
-            return false;
+            return _adAvailable;
         }
 
+        /// <summary>
+        /// For tests only: one ad is ready, and the availability change is raised.
+        /// </summary>
+        public void MakeAdAvailable()
+        {
+            SetAdAvailable(true);
+        }
+
+        /// <summary>
+        /// A ready ad starts and finishes as watched, and is used up; with none, nothing plays.
+        /// </summary>
         public void PlayV4VCAd()
         {
-            Debug.Log("ads: no ad");
+            if (!_adAvailable)
+            {
+                Debug.Log("ads: no ad");
+                return;
+            }
+            Debug.Log("ads: test ad played");
+            if (_onVideoStarted != null)
+                _onVideoStarted();
             if (_onVideoFinished != null)
-                _onVideoFinished(false);
+                _onVideoFinished(true);
+            SetAdAvailable(false);
+        }
+
+        private void SetAdAvailable(bool available)
+        {
+            _adAvailable = available;
+            if (_onAdAvailabilityChange != null)
+                _onAdAvailabilityChange(available, string.Empty);
         }
 
         public void AddOnAdAvailabilityChange(Action<bool, string> handler)
