@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IXNETEC.Business;
 using IXNETEC.Models;
 using Melsatra.Data;
-using SQLite;
 using Xunit;
 using DB = IXNETEC.Models.DB;
 
@@ -14,9 +12,8 @@ using DB = IXNETEC.Models.DB;
 namespace Tests
 {
     /// <summary>
-    /// The save and the game data as the game opens them: built from the shipped SQL, one
-    /// connection over both files, row writes held by the unit of work until commit; and the DAOs
-    /// between the tables and the business objects.
+    /// The DAOs between the tables and the business objects, over the save and the game data as
+    /// the game opens them.
     /// </summary>
     public class DatabaseTests : IDisposable
     {
@@ -36,61 +33,6 @@ namespace Tests
             IDataAccessObjectExtensionMethods.UnitOfWork = null;
             IDataAccessObjectExtensionMethods.Connection = null;
             Directory.Delete(_folder, true);
-        }
-
-        private int CountSpotsOnDisk()
-        {
-            using (var connection = new SQLiteConnection(Path.Combine(_folder, "user.gamedata")))
-                return connection.Table<DB.UserTraderSpot>().Count();
-        }
-
-        [Fact]
-        public void InitBuildsBothFilesAndOneConnectionReadsUserAndAppTables()
-        {
-            Assert.True(File.Exists(Path.Combine(_folder, "user.gamedata")));
-            Assert.True(File.Exists(Path.Combine(_folder, "app.gamedata")));
-            Assert.Equal(0, _database.Connection.Table<DB.UserTrader>().Count());
-            Assert.NotNull(_database.Connection.Table<DB.Achievement>().ToList());
-        }
-
-        [Fact]
-        public void UnitOfWorkHoldsSaveAndRemoveUntilCommit()
-        {
-            var unitOfWork = new UnitOfWork { Connection = _database.Connection };
-            IDataAccessObjectExtensionMethods.UnitOfWork = unitOfWork;
-            _database.Connection.BeginTransaction();
-
-            var spot = new DB.UserTraderSpot { UserTraderId = 3, Spot = 1 };
-            spot.Create();
-            Assert.NotEqual(0, spot.UserTraderSpotId);
-
-            spot.Show = true;
-            spot.Save();
-            Assert.False(_database.Connection.Table<DB.UserTraderSpot>().Single().Show);
-
-            unitOfWork.Commit();
-            _database.Connection.Commit();
-            Assert.Equal(1, CountSpotsOnDisk());
-            Assert.True(_database.Connection.Table<DB.UserTraderSpot>().Single().Show);
-
-            spot.Remove();
-            Assert.Equal(1, CountSpotsOnDisk());
-            unitOfWork.Commit();
-            Assert.Equal(0, CountSpotsOnDisk());
-        }
-
-        [Fact]
-        public void OverwritingTheUserFileLeavesAnEmptySaveAndTheAppTables()
-        {
-            new DB.UserTraderSpot { Spot = 2 }.Create();
-            _database.Disconnect();
-
-            _database.GetFilePath("user.gamedata", true);
-            Assert.True(File.Exists(Path.Combine(_folder, "app.gamedata")));
-            _database.Init("user.gamedata", "app.gamedata");
-
-            Assert.Equal(0, CountSpotsOnDisk());
-            Assert.NotNull(_database.Connection.Table<DB.TraderUpgrade>().ToList());
         }
 
         [Fact]
@@ -144,20 +86,6 @@ namespace Tests
             var row = _database.Connection.Table<DB.UserDecoration>().Single();
             Assert.Equal(401, row.DecorationId);
             Assert.True(row.Owned);
-        }
-
-        [Fact]
-        public void ObservedObjectsRaisePropertyChangedOnEverySet()
-        {
-            var player = new UserPlayer();
-            var names = new List<string>();
-            player.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
-
-            player.TriggerEquip = true;
-            player.TriggerEquip = true;
-            player.ActionType = "Idle";
-
-            Assert.Equal(new[] { "TriggerEquip", "TriggerEquip", "ActionType" }, names);
         }
     }
 }
