@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using IXNETEC;
 using IXNETEC.Managers;
 using IXNETEC.Services;
@@ -68,7 +69,8 @@ namespace Tests
 
         /// <summary>
         /// Frames until a live view manager is registered, and one second more, in which it
-        /// loads the views.
+        /// loads the views; then GameTimeManager's real-time timer is stopped, so the game's
+        /// progress ticks are the test's alone (see Advance).
         /// </summary>
         public void WaitForViews()
         {
@@ -77,6 +79,7 @@ namespace Tests
             while (!SC.TryResolve(out viewManager) || viewManager == null)
                 Step(1);
             Step(30);
+            typeof(GameTimeManager).GetMethod("KillTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SC.Resolve<GameTimeManager>(), null);
         }
 
         /// <summary>
@@ -130,7 +133,10 @@ namespace Tests
 
         /// <summary>
         /// Game time passes at 20 frames a second, each with the tick GameTimeManager's real-time
-        /// timer would give, so the game's progress keeps pace with game time.
+        /// timer would give, so the game's progress keeps pace with game time. The timer itself
+        /// is stopped: its ticks beside these would make each run's progress steps, and with
+        /// them the random rolls, differ, and can land between FixedUpdate's read of the tick
+        /// count and its reset of the update flag, which stops the progress for good.
         /// </summary>
         public void Advance(float seconds)
         {

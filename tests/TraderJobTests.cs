@@ -165,19 +165,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// A trader is accused and the officer is on his way. A profitable sale before he comes
+        /// would move the accusation to another trader, and the one accused first would wait at
+        /// its desk for him for good; so the tests trade no more until he has come.
+        /// </summary>
+        private bool Accused()
+        {
+            return Us.UserPolice.TraderId > 0;
+        }
+
+        /// <summary>
         /// Game seconds pass, the player tapping, until done holds; an officer who comes meanwhile
         /// is bribed away.
         /// </summary>
         private void Trading(Func<bool> done)
         {
-            while (!done())
+            while (true)
             {
-                Until(() => done() || Hud.PoliceButton.gameObject.activeSelf, true);
-                if (Hud.PoliceButton.gameObject.activeSelf)
-                {
-                    Bribe(14);
-                    Vm.PolicePanelView.OnCloseButtonClick();
-                }
+                Until(() => Accused() || done(), true);
+                if (!Accused())
+                    return;
+                Until(() => Hud.PoliceButton.gameObject.activeSelf, true);
+                Bribe(14);
+                Vm.PolicePanelView.OnCloseButtonClick();
             }
         }
 
@@ -187,9 +197,11 @@ namespace Tests
         /// </summary>
         private void TradeUntilPolice()
         {
-            while (!Hud.PoliceButton.gameObject.activeSelf)
+            while (!Accused())
             {
-                Until(() => Hud.TraderBuyButton.gameObject.activeSelf || Hud.TraderSellButton.gameObject.activeSelf || Hud.PoliceButton.gameObject.activeSelf, true);
+                Until(() => Accused() || Hud.TraderBuyButton.gameObject.activeSelf || Hud.TraderSellButton.gameObject.activeSelf, true);
+                if (Accused())
+                    break;
                 if (Hud.TraderSellButton.gameObject.activeSelf)
                 {
                     Hud.OnTraderSellRecommendButtonClick();
@@ -204,6 +216,7 @@ namespace Tests
                         Vm.TraderInvestmentPanelView.OnRejectButtonClick();
                 }
             }
+            Until(() => Hud.PoliceButton.gameObject.activeSelf, true);
         }
 
         [Fact]
