@@ -135,8 +135,7 @@ namespace Tests
         /// Game time passes at 20 frames a second, each with the tick GameTimeManager's real-time
         /// timer would give, so the game's progress keeps pace with game time. The timer itself
         /// is stopped: its ticks beside these would make each run's progress steps, and with
-        /// them the random rolls, differ, and can land between FixedUpdate's read of the tick
-        /// count and its reset of the update flag, which stops the progress for good.
+        /// them the random rolls, differ.
         /// </summary>
         public void Advance(float seconds)
         {

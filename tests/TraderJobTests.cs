@@ -165,29 +165,19 @@ namespace Tests
         }
 
         /// <summary>
-        /// A trader is accused and the officer is on his way. A profitable sale before he comes
-        /// would move the accusation to another trader, and the one accused first would wait at
-        /// its desk for him for good; so the tests trade no more until he has come.
-        /// </summary>
-        private bool Accused()
-        {
-            return Us.UserPolice.TraderId > 0;
-        }
-
-        /// <summary>
         /// Game seconds pass, the player tapping, until done holds; an officer who comes meanwhile
         /// is bribed away.
         /// </summary>
         private void Trading(Func<bool> done)
         {
-            while (true)
+            while (!done())
             {
-                Until(() => Accused() || done(), true);
-                if (!Accused())
-                    return;
-                Until(() => Hud.PoliceButton.gameObject.activeSelf, true);
-                Bribe(14);
-                Vm.PolicePanelView.OnCloseButtonClick();
+                Until(() => done() || Hud.PoliceButton.gameObject.activeSelf, true);
+                if (Hud.PoliceButton.gameObject.activeSelf)
+                {
+                    Bribe(14);
+                    Vm.PolicePanelView.OnCloseButtonClick();
+                }
             }
         }
 
@@ -197,11 +187,9 @@ namespace Tests
         /// </summary>
         private void TradeUntilPolice()
         {
-            while (!Accused())
+            while (!Hud.PoliceButton.gameObject.activeSelf)
             {
-                Until(() => Accused() || Hud.TraderBuyButton.gameObject.activeSelf || Hud.TraderSellButton.gameObject.activeSelf, true);
-                if (Accused())
-                    break;
+                Until(() => Hud.TraderBuyButton.gameObject.activeSelf || Hud.TraderSellButton.gameObject.activeSelf || Hud.PoliceButton.gameObject.activeSelf, true);
                 if (Hud.TraderSellButton.gameObject.activeSelf)
                 {
                     Hud.OnTraderSellRecommendButtonClick();
@@ -216,7 +204,6 @@ namespace Tests
                         Vm.TraderInvestmentPanelView.OnRejectButtonClick();
                 }
             }
-            Until(() => Hud.PoliceButton.gameObject.activeSelf, true);
         }
 
         [Fact]
@@ -478,6 +465,73 @@ namespace Tests
             Assert.True(row.NormalContainer.activeSelf);
             row.OnSwitchButtonClick();
             Assert.Equal(other, SavedSpotTraderId(spot));
+            Clean();
+        }
+
+        /// <summary>
+        /// While the investor is in the office the officer waits in standby. The first trader
+        /// whose profitable sale reaches his count is the accused one, and a later profitable
+        /// sale by another trader names no one else: the officer takes the first, and leaves no
+        /// trader waiting for him. Losses are recovered, so no refusal sends him away, and a sale
+        /// that would name a trader with the investor away is kept until the investor comes.
+        /// </summary>
+        [Fact]
+        public void TheOfficerTakesTheTraderAccusedFirstWhileTheInvestorHoldsHimBack()
+        {
+            FirstTrader(true);
+            Hire(false, 1);
+            Hire(false, 0);
+            Hire(false, 8);
+            Vm.TraderMenuPanelView.OnCloseButtonClick();
+            var panel = Vm.TraderInvestmentPanelView;
+            var first = 0;
+            var second = 0;
+            for (var i = 0; i < 4000 && second == 0; i++)
+            {
+                var police = Us.UserPolice;
+                var investorIn = Us.UserTapEvent.ActionType != "Cooldown";
+                var naming = police.ActionType == "Standby" && police.EarnCount + 1 >= police.RequireActiveCount;
+                if (Hud.PoliceButton.gameObject.activeSelf)
+                {
+                    first = 0;
+                    Bribe(14);
+                    Vm.PolicePanelView.OnCloseButtonClick();
+                }
+                var investment = Us.UserData.SellRecommendInvestment;
+                if (Hud.TraderSellButton.gameObject.activeSelf && (investorIn || !naming || investment.SellPrice < investment.BuyPrice))
+                {
+                    var seller = Us.GetUserTraderBySpot(investment.Spot).TraderId;
+                    Hud.OnTraderSellRecommendButtonClick();
+                    if (investment.SellPrice < investment.BuyPrice)
+                        panel.OnRecoverButtonClick();
+                    else
+                    {
+                        panel.OnSellButtonClick();
+                        if (naming && first == 0)
+                            first = seller;
+                        else if (naming && seller != first)
+                            second = seller;
+                    }
+                }
+                if (Hud.TraderBuyButton.gameObject.activeSelf)
+                {
+                    Hud.OnTraderBuyRecommendButtonClick();
+                    if (Us.UserData.BuyRecommendInvestment.TraderInvestment.CurrencyType == "Coin")
+                        panel.OnBuyButtonClick();
+                    else
+                        panel.OnRejectButtonClick();
+                }
+                if (Us.UserTapEvent.ActionType != "Active")
+                    Tap();
+                _game.Advance(1);
+            }
+            Assert.NotEqual(0, second);
+            Until(() => Hud.PoliceButton.gameObject.activeSelf, true);
+            Assert.Equal(first, Us.UserPolice.TraderId);
+            Bribe(14);
+            Vm.PolicePanelView.OnCloseButtonClick();
+            Until(() => Us.UserPolice.ActionType == "Cooldown");
+            Assert.DoesNotContain(_game.Saved<DB.UserTrader>(), x => x.ActionType == "PoliceActive");
             Clean();
         }
 

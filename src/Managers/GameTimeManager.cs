@@ -169,8 +169,8 @@ namespace IXNETEC.Managers
             if(_updateCount < 4)
             {
                 _updateCount += 1;
-                _shouldUpdate = true;
             }
+            _shouldUpdate = true;
         }
 
         /// <summary>

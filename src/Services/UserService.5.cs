@@ -687,8 +687,9 @@ namespace IXNETEC.Services
                     UserPolice.EarnCount ++;
                     Debug.Log("police earn count: " + UserPolice.EarnCount.ToString() + "/" + UserPolice.RequireActiveCount.ToString());
                     // The trader whose earning reaches the threshold becomes the accused one.
-                    // Later earns overwrite the accusation while still in standby.
-                    if(UserPolice.EarnCount >= UserPolice.RequireActiveCount)
+                    // It stays accused until the police have dealt with it; later earns in
+                    // standby name no one else.
+                    if(UserPolice.EarnCount >= UserPolice.RequireActiveCount && UserPolice.TraderId == 0)
                     {
                         var config = GetCurrentPoliceConfig();
                         UserPolice.TraderId = userTrader.TraderId;
