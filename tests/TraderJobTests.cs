@@ -140,6 +140,18 @@ namespace Tests
         }
 
         /// <summary>
+        /// The first trader, then three more from coin getchas, and the trader menu closed.
+        /// </summary>
+        private void FourTraders()
+        {
+            FirstTrader(true);
+            Hire(false, 1);
+            Hire(false, 0);
+            Hire(false, 8);
+            Vm.TraderMenuPanelView.OnCloseButtonClick();
+        }
+
+        /// <summary>
         /// The officer in the office, from the HUD's police button; the bribe rolls the seeded
         /// chance.
         /// </summary>
@@ -399,11 +411,7 @@ namespace Tests
         [Fact]
         public void ThePoliceAreBribedOrRefusedAndTheirCaptiveRescuedWithGems()
         {
-            FirstTrader(true);
-            Hire(false, 1);
-            Hire(false, 0);
-            Hire(false, 8);
-            Vm.TraderMenuPanelView.OnCloseButtonClick();
+            FourTraders();
             var police = Vm.PolicePanelView;
 
             TradeUntilPolice();
@@ -478,11 +486,7 @@ namespace Tests
         [Fact]
         public void TheOfficerTakesTheTraderAccusedFirstWhileTheInvestorHoldsHimBack()
         {
-            FirstTrader(true);
-            Hire(false, 1);
-            Hire(false, 0);
-            Hire(false, 8);
-            Vm.TraderMenuPanelView.OnCloseButtonClick();
+            FourTraders();
             var panel = Vm.TraderInvestmentPanelView;
             var first = 0;
             var second = 0;
