@@ -194,6 +194,18 @@ namespace Tests
         }
 
         /// <summary>
+        /// The HUD's buy offer opened: a coin offer bought, a gem offer sent away.
+        /// </summary>
+        private void AnswerBuyOffer()
+        {
+            Hud.OnTraderBuyRecommendButtonClick();
+            if (Us.UserData.BuyRecommendInvestment.TraderInvestment.CurrencyType == "Coin")
+                Vm.TraderInvestmentPanelView.OnBuyButtonClick();
+            else
+                Vm.TraderInvestmentPanelView.OnRejectButtonClick();
+        }
+
+        /// <summary>
         /// Trades until the police come: each coin offer bought, each sale sold (gem offers are
         /// sent away).
         /// </summary>
@@ -209,11 +221,7 @@ namespace Tests
                 }
                 else if (Hud.TraderBuyButton.gameObject.activeSelf)
                 {
-                    Hud.OnTraderBuyRecommendButtonClick();
-                    if (Us.UserData.BuyRecommendInvestment.TraderInvestment.CurrencyType == "Coin")
-                        Vm.TraderInvestmentPanelView.OnBuyButtonClick();
-                    else
-                        Vm.TraderInvestmentPanelView.OnRejectButtonClick();
+                    AnswerBuyOffer();
                 }
             }
         }
@@ -518,13 +526,7 @@ namespace Tests
                     }
                 }
                 if (Hud.TraderBuyButton.gameObject.activeSelf)
-                {
-                    Hud.OnTraderBuyRecommendButtonClick();
-                    if (Us.UserData.BuyRecommendInvestment.TraderInvestment.CurrencyType == "Coin")
-                        panel.OnBuyButtonClick();
-                    else
-                        panel.OnRejectButtonClick();
-                }
+                    AnswerBuyOffer();
                 if (Us.UserTapEvent.ActionType != "Active")
                     Tap();
                 _game.Advance(1);
