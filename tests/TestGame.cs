@@ -68,16 +68,17 @@ namespace Tests
         }
 
         /// <summary>
-        /// Frames until a live view manager is registered, and one second more, in which it
-        /// loads the views; then GameTimeManager's real-time timer is stopped, so the game's
+        /// Frames until a live view manager is registered (at most 100 seconds' worth), and one
+        /// second more, in which it loads the views; then GameTimeManager's real-time timer is stopped, so the game's
         /// progress ticks are the test's alone (see Advance).
         /// </summary>
         public void WaitForViews()
         {
             Step(1);
             ViewManager viewManager;
-            while (!SC.TryResolve(out viewManager) || viewManager == null)
+            for (var i = 0; i < 3000 && (!SC.TryResolve(out viewManager) || viewManager == null); i++)
                 Step(1);
+            Xunit.Assert.True(SC.TryResolve(out viewManager) && viewManager != null, "the views did not load: " + ErrorLog);
             Step(30);
             typeof(GameTimeManager).GetMethod("KillTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SC.Resolve<GameTimeManager>(), null);
         }

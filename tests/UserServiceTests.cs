@@ -34,6 +34,11 @@ namespace Tests
             userService.EarnCurrency("Gem", 5);
             Assert.False(userService.CanSpendCurrency("Gem", userService.UserData.UserGem + 1));
             Assert.False(userService.CanSpendCurrency("Diamond", 0));
+
+            // The saved max coin is kept when the first earning after a start is below it.
+            _game.Restart();
+            _game.UserService.EarnCoin(1);
+            Assert.Equal(coins + 300, _game.UserService.PlayerMaxCoin);
         }
 
         [Fact]

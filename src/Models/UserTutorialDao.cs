@@ -69,6 +69,7 @@ namespace IXNETEC.Models
         public static void Remove(this IXNETEC.Business.UserTutorial userTutorial)
         {
             Map(userTutorial).Remove();
+            _dbObjectDictionary.Remove(userTutorial.TutorialName);
         }
 
         #endregion

@@ -244,7 +244,7 @@ namespace IXNETEC.Services
             {
                 // Only ever raises the value. It is stored as a string because PlayerPrefs has no
                 // long type.
-                if (_playerMaxCoin < value)
+                if (PlayerMaxCoin < value)
 				{
 					_playerMaxCoin = value;
 					_playerMaxCoinUpdated = true;

@@ -75,7 +75,7 @@ namespace IXNETEC.Services
                             userAchievement.Achievement != null &&
                             userAchievement.Amount < amount)
                         {
-                            if (userAchievement.Achievement.Amount < amount)
+                            if (userAchievement.Achievement.Amount <= amount)
                             {
                                 userAchievement.Amount = userAchievement.Achievement.Amount;
                                 valid = true;
@@ -665,11 +665,11 @@ namespace IXNETEC.Services
             
             if (decoration.CurrencyType == "Coin")
             {
-                UpdateStatsAction("DecorationCoinSpent", decoration.CurrencyAmount);
+                UpdateStatsAction("DecorationCoinSpent", fromDecorationTrader ? GetDecorationDiscountPrice(decoration) : decoration.CurrencyAmount);
             }
             else if (decoration.CurrencyType == "Gem")
             {
-                UpdateStatsAction("DecorationGemSpent", decoration.CurrencyAmount);
+                UpdateStatsAction("DecorationGemSpent", fromDecorationTrader ? GetDecorationDiscountPrice(decoration) : decoration.CurrencyAmount);
             }
             var userDecoration = GetUserDecoration(decoration.DecorationId);
             userDecoration.Owned = true;

@@ -68,10 +68,10 @@ namespace IXNETEC.Services
             
             // A new pattern is picked once the current one has used all its steps; when there is a
             // previous pattern, the pick excludes it so the same pattern does not repeat back to
-            // back.
+            // back, unless it is the investment's only pattern.
             if (userPlayerInvestment.PlayerInvestmentPattern == null || userPlayerInvestment.RemainPatternCount == 0)
             {
-                PlayerInvestmentPattern playerInvestmentPattern = GetPlayerInvestmentPattern(playerInvestment, userPlayerInvestment.PlayerInvestmentPattern);
+                PlayerInvestmentPattern playerInvestmentPattern = GetPlayerInvestmentPattern(playerInvestment, userPlayerInvestment.PlayerInvestmentPattern) ?? userPlayerInvestment.PlayerInvestmentPattern;
                 if (playerInvestmentPattern == null)
                 {
                     Debug.Log("null");
@@ -313,9 +313,9 @@ namespace IXNETEC.Services
 
         public bool CanUnlockPlayerInvestment(string investmentType)
         {
-            // True if at least one locked investment of this type is affordable. The check is
-            // against coins only, whatever UnlockCurrencyType is.
-            return UserPlayerInvestmentList.Any(x => x.PlayerInvestment.InvestmentType == investmentType && !x.Unlocked && x.PlayerInvestment.UnlockCurrencyAmount <= UserData.UserCoin);
+            // True if at least one locked investment of this type is affordable in its
+            // UnlockCurrencyType.
+            return UserPlayerInvestmentList.Any(x => x.PlayerInvestment.InvestmentType == investmentType && !x.Unlocked && CanSpendCurrency(x.PlayerInvestment.UnlockCurrencyType, x.PlayerInvestment.UnlockCurrencyAmount));
         }
 
         public void UnlockPlayerInvestment(UserPlayerInvestment userPlayerInvestment)
@@ -422,9 +422,8 @@ namespace IXNETEC.Services
 
         public PlayerInvestmentPattern GetPlayerInvestmentPattern(PlayerInvestment playerInvestment, PlayerInvestmentPattern prevPattern)
         {
-            // Returns null when no pattern other than prevPattern exists for this investment, so
-            // each investment needs at least two patterns for the price step after this to have a
-            // pattern.
+            // Returns null when no pattern other than prevPattern exists for this investment; the
+            // price step then keeps prevPattern.
             if (prevPattern != null)
                 return PlayerInvestmentPatternList.
                     Where(x => x.InvestmentId == playerInvestment.PlayerInvestmentId && x.PlayerInvestmentPatternId != prevPattern.PlayerInvestmentPatternId).

@@ -265,13 +265,15 @@ namespace IXNETEC.Services
 
         /// <summary>
         /// Paying gems refunds the full buy total in the original currency and then clears the
-        /// slot. There is no ActionType check, so calling it twice spends and refunds twice. The
-        /// trader moves to SellReturnFail only while it is in SellRecommend.
+        /// slot; like a sale, only while the record is SellRecommend. The trader moves to
+        /// SellReturnFail only while it is in SellRecommend.
         /// </summary>
         public void RecoverTraderInvestment(UserTraderInvestment userTraderInvestment, int gemAmount)
         {
             lock (_traderInvestmentLock)
             {
+                if (userTraderInvestment.ActionType != UserTraderInvestmentAction.SellRecommend)
+                    return;
                 SpendGem(gemAmount);
                 UpdateStatsAction(PlayerStatsType.RecoverGemCount, gemAmount);
                 if (userTraderInvestment.TraderInvestment.CurrencyType == CurrencyType.Coin)

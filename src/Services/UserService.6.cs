@@ -147,8 +147,8 @@ namespace IXNETEC.Services
 
         /// <summary>
         /// Each saved row is linked to its catalogue item, and owned, worn rows restore the worn
-        /// slot and its skill bonus. Catalogue ids with no matching item get a null PlayerCustom,
-        /// which the wear step below reads without a check.
+        /// slot and its skill bonus. Catalogue ids with no matching item get a null PlayerCustom
+        /// and are not worn.
         /// </summary>
         [Preload]
         private Dictionary<int, UserPlayerCustom> UserPlayerCustomDictionary
@@ -167,7 +167,7 @@ namespace IXNETEC.Services
 
                         // Only owned items are restored as worn, so a row saved with Wear set but
                         // not owned stays unworn in memory.
-                        if (item.IsOwned() && item.Wear)
+                        if (item.IsOwned() && item.Wear && item.PlayerCustom != null)
                         {
                             SetWearDictionary(item.PlayerCustom.Type, item.PlayerCustomId);
                         }
@@ -342,13 +342,12 @@ namespace IXNETEC.Services
         }
 
         /// <summary>
-        /// Counts only items above the default threshold, so the starter items never add to the
-        /// collected total. The id exactly equal to DefaultPlayerCustomIdBelow is counted in
-        /// neither group.
+        /// Counts only items from the default threshold up, so the starter items (ids below
+        /// DefaultPlayerCustomIdBelow) never add to the collected total.
         /// </summary>
         public int GetOwnedPlayerCustom()
         {
-            return UserPlayerCustomDictionary.Values.Where(x => x.IsOwned() && x.PlayerCustomId > DefaultPlayerCustomIdBelow).Count();
+            return UserPlayerCustomDictionary.Values.Where(x => x.IsOwned() && x.PlayerCustomId >= DefaultPlayerCustomIdBelow).Count();
         }
 
         /// <summary>

@@ -762,12 +762,12 @@ namespace IXNETEC.Services
                 else
                 {
                     // The fallback adds levels one at a time while an upgrade row exists, the
-                    // level stays below MaxLevel and the running total is affordable. For example,
+                    // level does not pass MaxLevel and the running total is affordable. For example,
                     // with costs 100 and 150 and 200 coin, it buys 1 level for 100.
                     int totalUpgradeCoin = 0;
                     upgradeStep = 0;
                     TraderUpgrade nextTraderUpgrade = null;
-                    while ((nextTraderUpgrade = GetTraderUpgrade(userTrader.Trader.TraderRank, userTrader.Level + upgradeStep + 1)) != null && userTrader.Level + upgradeStep + 1 < userTrader.Trader.MaxLevel && UserData.UserCoin >= totalUpgradeCoin + nextTraderUpgrade.UpgradeCurrencyCost)
+                    while ((nextTraderUpgrade = GetTraderUpgrade(userTrader.Trader.TraderRank, userTrader.Level + upgradeStep + 1)) != null && userTrader.Level + upgradeStep + 1 <= userTrader.Trader.MaxLevel && UserData.UserCoin >= totalUpgradeCoin + nextTraderUpgrade.UpgradeCurrencyCost)
                     {
                         totalUpgradeCoin += (int)nextTraderUpgrade.UpgradeCurrencyCost;
                         upgradeStep++;

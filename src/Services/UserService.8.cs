@@ -317,8 +317,8 @@ namespace IXNETEC.Services
 
 				if (p <= c) {
 					// Until every distinct trader is owned, only unowned traders of the rolled
-					// rank are eligible. First throws if that rank has none left.
-					if (UserTraderList.Count(x => x.IsOwned) < GeneralConfig.DistinctTraderCount) {
+					// rank are eligible, while that rank has any left.
+					if (UserTraderList.Count(x => x.IsOwned) < GeneralConfig.DistinctTraderCount && TraderList.Any(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned)) {
 						trader = TraderList.Where(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned).OrderBy(x => UnityEngine.Random.value).First();
 					}
 					else {

@@ -134,8 +134,7 @@ namespace IXNETEC.Services
                 LastLeaderboardCoin = PlayerMaxCoin;
                 if (!IXNETECApplicationDetails.CurrentDetails.EnableCheat && !this.HasCheated())
                 {
-                    // The reported score is the current coins, not PlayerMaxCoin.
-                    SocialService.ReportLeaderBoardScore(ApplicationDetails.CurrentDetails.AndroidInfo.LeaderboardId, UserData.UserCoin);
+                    SocialService.ReportLeaderBoardScore(ApplicationDetails.CurrentDetails.AndroidInfo.LeaderboardId, PlayerMaxCoin);
                 }
             }
         }
