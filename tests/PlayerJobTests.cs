@@ -508,6 +508,7 @@ namespace Tests
             acme.OnBuyButtonClick();
             Assert.Equal(coins, US.UserData.UserCoin);
             Assert.True(acme.MaxLotBlock.activeSelf);
+            Assert.Equal("0", acme.BuyCostText.text);
 
             Assert.Equal(20, _game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 201).LotCount);
             Assert.False(_game.Saved<DB.UserPlayerInvestment>().Single(x => x.InvestmentId == 202).Unlocked);

@@ -291,12 +291,15 @@ namespace IXNETEC.Managers
             SwitchDecorationMenuPanelView.UpdateTranslateText();
             MailRewardPanelView.UpdateTranslateText();
             EarnCurrencyPanelView.UpdateTranslateText();
-            InitGamePanelView.UpdateTranslateText();
-            TrillionairePanelView.UpdateTranslateText();
+            if (InitGamePanelView != null)
+                InitGamePanelView.UpdateTranslateText();
+            if (TrillionairePanelView != null)
+                TrillionairePanelView.UpdateTranslateText();
             AlertPanelView.UpdateTranslateText();
             EarnTraderOverlayView.UpdateTranslateText();
             QuitGamePanelView.UpdateTranslateText();
-            WhatsNewPanelView.UpdateTranslateText();
+            if (WhatsNewPanelView != null)
+                WhatsNewPanelView.UpdateTranslateText();
             PlayerCustomPanelView.UpdateTranslateText();
         }
 

@@ -455,6 +455,9 @@ namespace IXNETEC.Views
           //Rollback
           var oriUpcId = UserService.GetWearedPlayerCustomIdByType(_selectedPCEV.GetUserPlayerCustom().PlayerCustom.Type);
           WearPlayerCustom(oriUpcId, true);
+          // Id 0 has no record, so nothing worn is drawn by clearing the type.
+          if (oriUpcId == 0)
+            AssignCharacterAnimation(_selectedPCEV.GetUserPlayerCustom().PlayerCustom.Type, null);
 
           for (int i = 0; i < PlayerCustomElementList.Count; i++)
           {
@@ -666,6 +669,8 @@ namespace IXNETEC.Views
           {
             CurrentWearDictionary[type] = userWearId;
             WearPlayerCustom(userWearId, true);
+            if (userWearId == 0)
+              AssignCharacterAnimation(type, null);
           }
         }
         else

@@ -201,10 +201,9 @@ namespace IXNETEC.Views
         /// </summary>
         public void OnActionTypeChanged()
         {
-            // Runs before the reset below, so every action change ends with FPSMultiplier at 1
-            // whatever the tap rate set.
-            OnTapCountPerSecondChanged();
+            // FPSMultiplier is reset, then set again from the current tap rate.
             PlayerAnimator.FPSMultiplier = 1f;
+            OnTapCountPerSecondChanged();
 
             switch (UserPlayer.ActionType)
             {

@@ -272,8 +272,11 @@ namespace IXNETEC.Views
 
             SocialService.Init(success =>
                 {
-                    UserService.SubmitToLeaderboard();
-                    SocialService.ShowLeaderBoard();
+                    if (success)
+                    {
+                        UserService.SubmitToLeaderboard();
+                        SocialService.ShowLeaderBoard();
+                    }
                     UpdateSocial();
                 }
             );

@@ -225,7 +225,7 @@ namespace IXNETEC.Views
         }
 
         /// <summary>
-        /// Only the rank 5 and rank 4 element views have their disposables cleared here.
+        /// The element views of every rank have their disposables cleared here.
         /// </summary>
         public override void Close(bool transition = true)
         {
@@ -235,6 +235,11 @@ namespace IXNETEC.Views
             }
 
             foreach (var traderCollectionElement in Rank4List)
+            {
+                traderCollectionElement.ClearDisposables();
+            }
+
+            foreach (var traderCollectionElement in Rank3List.Concat(Rank2List).Concat(Rank1List))
             {
                 traderCollectionElement.ClearDisposables();
             }

@@ -135,6 +135,8 @@ namespace IXNETEC.Views
             // turn.
             UserService.ReadUserTrader(userTrader);
             InvokeCommitDatabase();
+            // Paging calls Init again while the panel is open; the last trader's loop stops.
+            StopAllCoroutines();
             StartCoroutine(UpdateTraderInfo());
             UpdateTranslateText();
         }
