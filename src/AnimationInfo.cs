@@ -130,6 +130,8 @@ public class AnimationInfo
                     this._detailsIndexDictioanry[this.Details[i].Name] = i;
                     this.Details[i].ResetFrame();
                 }
+                // The reference cycle of the tracks set up before Init.
+                CalcMaxRefFrame();
             }
         }
 

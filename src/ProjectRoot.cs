@@ -365,11 +365,16 @@ public class ProjectRoot : MonoBehaviour
             AdColonyService.ClearAllDelegate();
         }
 
-        // This assumes startup reached RegisterIAPService, otherwise IAPService is null here.
-        IAPService.ClearAllDelegate();
+        // A quit while loading comes before IAPService and the managers are registered.
+        if (IAPService != null)
+            IAPService.ClearAllDelegate();
 
-        SC.Resolve<NotificationService>().ScheduleLocalNotification();
-        SC.Resolve<GameTimeManager>().QuitGame();
+        NotificationService notificationService;
+        if (SC.TryResolve(out notificationService))
+            notificationService.ScheduleLocalNotification();
+        GameTimeManager gameTimeManager;
+        if (SC.TryResolve(out gameTimeManager))
+            gameTimeManager.QuitGame();
         Database.Disconnect();
     }
 

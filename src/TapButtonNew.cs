@@ -34,11 +34,17 @@ public class TapButtonNew : MonoBehaviour
             // Slots hold 1 while pressed and -1 when free.
             if (_touchIdArray[i] > 0)
             {
-                // The slot index is used as a touch index; when fewer touches remain, the slot is
-                // released.
-                if (i < Input.touchCount)
+                // The slot index is the pointer id, which is the touch's fingerId; when that
+                // finger's touch is gone, the slot is released.
+                int touchIndex = -1;
+                for (int t = 0; t < Input.touchCount; t++)
                 {
-                    var touch = Input.GetTouch(i);
+                    if (Input.GetTouch(t).fingerId == i)
+                        touchIndex = t;
+                }
+                if (touchIndex >= 0)
+                {
+                    var touch = Input.GetTouch(touchIndex);
                     if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                     {
                         TapUp(i);

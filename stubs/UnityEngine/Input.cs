@@ -67,6 +67,7 @@ namespace UnityEngine
 
     public struct Touch
     {
+        public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
     }
 
