@@ -54,10 +54,7 @@ namespace Tests
         /// </summary>
         private void ComeBackAfter(int seconds)
         {
-            Application.Quit();
-            using (var connection = new SQLiteConnection(Path.Combine(_game.Folder, "user.gamedata")))
-                connection.Execute("UPDATE user_data SET sign_out_time = ?", DateTime.Now.AddSeconds(-seconds));
-            _game.Start();
+            _game.RestartAfter("UPDATE user_data SET sign_out_time = ?", DateTime.Now.AddSeconds(-seconds));
         }
 
         /// <summary>

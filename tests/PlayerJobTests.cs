@@ -433,10 +433,7 @@ namespace Tests
             Assert.Equal("CEO Boss", VM.PlayerSkillMenuPanelView.List[0].SkillNameText.text);
 
             // A saved, owned and worn look that the catalogue no longer holds is not worn.
-            Application.Quit();
-            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(_game.Folder, "user.gamedata")))
-                connection.Execute("INSERT INTO user_player_custom VALUES (999, 2, 1)");
-            _game.Start();
+            _game.RestartAfter("INSERT INTO user_player_custom VALUES (999, 2, 1)");
             Assert.Equal("Boss", US.UserData.PlayerName);
             Assert.Equal(101, US.GetWearedPlayerCustomIdByType("Body"));
             Assert.Equal(103, US.GetWearedPlayerCustomIdByType("Accessory"));

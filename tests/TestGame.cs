@@ -69,8 +69,8 @@ namespace Tests
 
         /// <summary>
         /// Frames until a live view manager is registered (at most 100 seconds' worth), and one
-        /// second more, in which it loads the views; then GameTimeManager's real-time timer is stopped, so the game's
-        /// progress ticks are the test's alone (see Advance).
+        /// second more, in which it loads the views; then GameTimeManager's real-time timer is
+        /// stopped, so the game's progress ticks are the test's alone (see Advance).
         /// </summary>
         public void WaitForViews()
         {
@@ -89,6 +89,17 @@ namespace Tests
         public void Restart()
         {
             Application.Quit();
+            Start();
+        }
+
+        /// <summary>
+        /// Quits, changes the quit game's save with one SQL statement, and starts again on it.
+        /// </summary>
+        public void RestartAfter(string sql, params object[] args)
+        {
+            Application.Quit();
+            using (var connection = new SQLite.SQLiteConnection(Path.Combine(Folder, "user.gamedata")))
+                connection.Execute(sql, args);
             Start();
         }
 
