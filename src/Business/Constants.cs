@@ -6,7 +6,7 @@ namespace IXNETEC.Business
 
     /// <summary>
     /// Actions of a trader (UserTrader.ActionType) and states of a tutorial step
-    /// (UserTutorial.ActionType), as UserService.8 uses them.
+    /// (UserTutorial.ActionType), as UserService.TraderActionsTutorial.cs uses them.
     /// </summary>
     public static class ActionType
     {
@@ -122,7 +122,7 @@ namespace IXNETEC.Business
         }
 
         /// <summary>
-        /// The decoration ThemeId a CollectTheme achievement counts, as UserService.2 counts them
+        /// The decoration ThemeId a CollectTheme achievement counts, as UserService.AchievementsBuffsDecorations.cs counts them
         /// when a decoration is bought: theme 2 is CollectTheme01, 3 is 02, 4 is 03 and 1 is 04.
         /// 0 for any other type.
         /// </summary>

@@ -1,4 +1,4 @@
-// UserService.cs
+// UserService.DataCurrencies.cs
 
 using System;
 using System.Linq;
