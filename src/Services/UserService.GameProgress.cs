@@ -205,9 +205,9 @@ namespace IXNETEC.Services
                 // times the tap upgrade multiplier with the tap and major-trade buffs, plus trader
                 // income. For example 4 taps, hold 2, upgrade 3, buffs 1.5 + 0.5 and traders 10
                 // gives 6 × 6 + 10 = 46.
-                var mtpbs = (this._tapCountPerSecond + coinHoldBuffAmount) * (CoinTap.CurrentSkillUpgrade.Amount * (CoinTapBuff + majorTradeBuffAmount)) + GetTotalTraderEarnCoinPerSecond(true);
+                var coinPerSecond = (this._tapCountPerSecond + coinHoldBuffAmount) * (CoinTap.CurrentSkillUpgrade.Amount * (CoinTapBuff + majorTradeBuffAmount)) + GetTotalTraderEarnCoinPerSecond(true);
 
-                UpdateAchievementAmount("CoinPerSecond", (int)mtpbs);
+                UpdateAchievementAmount("CoinPerSecond", (int)coinPerSecond);
 
                 if (this._fingerDown && UserPlayer.ActionType == "Idle")
                 {
@@ -363,9 +363,9 @@ namespace IXNETEC.Services
                                 userTrader.EarnCoinRemainTime = userTrader.Trader.EarnCoinPeriod;
                             }
 
-                            var frenzyCoin = (int)GetTraderEarnCoin(userTrader, true);                            
-                            EarnCoin(frenzyCoin, true);
-                            userTrader.TriggerEarnCoin = frenzyCoin;
+                            var earnCoin = (int)GetTraderEarnCoin(userTrader, true);                            
+                            EarnCoin(earnCoin, true);
+                            userTrader.TriggerEarnCoin = earnCoin;
                         }
                     }
 
@@ -491,11 +491,11 @@ namespace IXNETEC.Services
                             if (UserData.BuyRecommendRemainTime == 0)
                             {
                                 UserTrader recommendTrader = null;
-                                var holdTraderCount = ActiveUserTraderList.Where(x => !IsHoldingTraderInvestment(x) && (x.ActionType == "Idle" || x.ActionType == "IdleFrenzy" || x.ActionType == "IdleStop")).Count();
+                                var idleTraderCount = ActiveUserTraderList.Where(x => !IsHoldingTraderInvestment(x) && (x.ActionType == "Idle" || x.ActionType == "IdleFrenzy" || x.ActionType == "IdleStop")).Count();
                                 // With more than one idle trader, the trader that received the
                                 // last suggestion is excluded so suggestions rotate. With exactly
                                 // one, it may be picked again.
-                                if (holdTraderCount > 1)
+                                if (idleTraderCount > 1)
                                 {
                                     // Ordering by Random.value is a random shuffle; FirstOrDefault
                                     // returns null when every candidate is excluded.

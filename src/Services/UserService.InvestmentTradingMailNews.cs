@@ -217,10 +217,10 @@ namespace IXNETEC.Services
                 var userTrader = GetUserTraderBySpot(userTraderInvestment.Spot);
                 if (userTrader.ActionType == UserTraderAction.Idle || userTrader.ActionType == UserTraderAction.IdleFrenzy || userTrader.ActionType == UserTraderAction.IdleStop)
                 {
-                    var failToProfit = UnityEngine.Random.value;
+                    var profitRoll = UnityEngine.Random.value;
                     // A random draw at or below the trader's accuracy, or the early-game
                     // guarantee, sells exactly at the target price set when buying.
-                    if (failToProfit <= this.GetTraderAccuracy(userTrader) || IsWithinInitialProfitCount())
+                    if (profitRoll <= this.GetTraderAccuracy(userTrader) || IsWithinInitialProfitCount())
                     {
                         userTraderInvestment.SellPrice = userTraderInvestment.TargetPrice;
                         userTraderInvestment.SellPercentage = userTraderInvestment.TargetPercentage;

@@ -32,17 +32,17 @@ namespace IXNETEC.Services
                 // so the second type is chosen. If the chances sum below 1 and the roll lands past
                 // them, no type is set and the default case looks for news whose NewsType is
                 // empty.
-                float num = UnityEngine.Random.value;
+                float roll = UnityEngine.Random.value;
                 foreach (NewsConfig newsConfig in NewsConfigList)
                 {
                     // Entries with zero or negative chance are skipped entirely, but their chance
                     // is still subtracted from the roll.
-                    if (newsConfig.Chance > 0 && num <= newsConfig.Chance)
+                    if (newsConfig.Chance > 0 && roll <= newsConfig.Chance)
                     {
                         targetNewsType = newsConfig.NewsType;
                         break;
                     }
-                    num -= newsConfig.Chance;
+                    roll -= newsConfig.Chance;
                 }
             }
             

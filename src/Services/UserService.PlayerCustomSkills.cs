@@ -400,9 +400,9 @@ namespace IXNETEC.Services
         /// The key format must match the UnlockValue strings stored for achievement items. Once an
         /// item is unlocked its entry is removed, so it fires at most once per session.
         /// </summary>
-        private void CheckAchievementUnlock(string achievemntName, int rating)
+        private void CheckAchievementUnlock(string achievementName, int rating)
         {
-            string key = string.Format("{0}_{1}", achievemntName, rating);
+            string key = string.Format("{0}_{1}", achievementName, rating);
             if (UnlockAchievementPlayerCustomDictionary[PlayerGender].ContainsKey(key))
             {
                 UserPlayerCustom upc = GetUserPlayerCustom(UnlockAchievementPlayerCustomDictionary[PlayerGender][key]);

@@ -222,19 +222,19 @@ namespace IXNETEC.Services
         /// </summary>
         public float GetGroupFrenzyChanceAmount()
         {
-            var groupFlashMobChanceAmount = GrpFrenzyChanceAddAmount;
+            var groupFrenzyChanceAmount = GrpFrenzyChanceAddAmount;
 
             if (HasPlayerCustomSkill(303))
             {
-                groupFlashMobChanceAmount += GetPlayerCustomSkillAmount(303, 0);
+                groupFrenzyChanceAmount += GetPlayerCustomSkillAmount(303, 0);
             }
 
             if (HasDecorationSkill(401))
             {
-                groupFlashMobChanceAmount += GetDecorationSkillAmount(401, 0);
+                groupFrenzyChanceAmount += GetDecorationSkillAmount(401, 0);
             }
 
-            return groupFlashMobChanceAmount;
+            return groupFrenzyChanceAmount;
         }
 
         public float GetGroupTraderJailTimeReduceSkillAmount()

@@ -11,9 +11,9 @@ namespace IXNETEC.Services
 	public partial class UserService
 	{
 		private void UpdateTraderInfo(UserTrader userTrader, int level) {
-			int l = level > 0 ? level : 1;
-			userTrader.CurrentTraderUpgrade = GetTraderUpgrade(userTrader.Trader.TraderRank, l);
-			userTrader.NextTraderUpgrade = GetNextTraderUpgrade(userTrader.Trader.TraderRank, l);
+			int upgradeLevel = level > 0 ? level : 1;
+			userTrader.CurrentTraderUpgrade = GetTraderUpgrade(userTrader.Trader.TraderRank, upgradeLevel);
+			userTrader.NextTraderUpgrade = GetNextTraderUpgrade(userTrader.Trader.TraderRank, upgradeLevel);
 		}
 
 		public void ReadUserTrader(UserTrader userTrader) {
@@ -31,11 +31,11 @@ namespace IXNETEC.Services
 			lock (_traderInvestmentLock) {
 				// The spot must be found before it is cleared, because the lookup is by the trader
 				// id stored on the spot.
-				var o = GetUserTraderSpot(userTrader);
-				if (o != null) {
-					o.UserTrader = null;
-					o.UserTraderId = 0;
-					UserTraderSpotDao.Save(o);
+				var userTraderSpot = GetUserTraderSpot(userTrader);
+				if (userTraderSpot != null) {
+					userTraderSpot.UserTrader = null;
+					userTraderSpot.UserTraderId = 0;
+					UserTraderSpotDao.Save(userTraderSpot);
 
 					ActiveUserTraderList.Remove(userTrader);
 					UpdateTraderSkillAmount();
@@ -85,25 +85,25 @@ namespace IXNETEC.Services
 		/// -0.2 from the group and an Amount of -10 give 0.7, so a 100-second jail lasts 70.
 		/// </summary>
 		public float GetBuffJailTimeReduce(UserTrader userTrader) {
-			float a = GetGroupTraderJailTimeReduceSkillAmount();
+			float multiplier = GetGroupTraderJailTimeReduceSkillAmount();
 			if (userTrader != null && userTrader.TraderSkill != null && userTrader.TraderSkill.SkillId == 226) {
-				a += userTrader.TraderSkill.Amount / 100f;
+				multiplier += userTrader.TraderSkill.Amount / 100f;
 			}
-			a++;
+			multiplier++;
 
 			// A negative total is clamped to 0.01 so jail time never goes negative. A total of
 			// exactly 0 is kept.
-			if (a < 0) {
-				a = 0.01f;
+			if (multiplier < 0) {
+				multiplier = 0.01f;
 			}
 
-			return a;
+			return multiplier;
 		}
 
 		public void JailUserTrader(UserTrader userTrader, int period) {
-			float a = GetBuffJailTimeReduce(userTrader);
+			float multiplier = GetBuffJailTimeReduce(userTrader);
 			// Ceiling ensures that any fractional jail time rounds up to a whole second.
-			userTrader.ActionRemainTime = (int) Math.Ceiling(period * a);
+			userTrader.ActionRemainTime = (int) Math.Ceiling(period * multiplier);
 			userTrader.ActionType = ActionType.Jail;
 			UserTraderDao.Save(userTrader);
 		}
@@ -148,16 +148,16 @@ namespace IXNETEC.Services
 						float frenzyChance = (userTrader.Trader.TraderGrade == TraderGrade.Premium) ? GetCurrentTraderConfig().PremiumFrenzyChance : GetCurrentTraderConfig().NormalFrenzyChance;
 
 						// 家族天賦 - 瘋狂機率累加
-						float a = GetGroupFrenzyChanceAmount();
+						float bonus = GetGroupFrenzyChanceAmount();
 
 						// 玩家天賦 - 瘋狂機率累加
 						if (userTrader.TraderSkill != null && userTrader.TraderSkill.SkillId == 216) {
-							a += userTrader.TraderSkill.Amount / 100f;
+							bonus += userTrader.TraderSkill.Amount / 100f;
 						}
 						// Only a positive bonus is applied, so negative skill totals never lower
 						// the base chance.
-						if (a > 0) {
-							frenzyChance *= (1 + a);
+						if (bonus > 0) {
+							frenzyChance *= (1 + bonus);
 						}
 
 						// Random.value can return 1, so a chance of 1 or more always triggers a
@@ -299,23 +299,23 @@ namespace IXNETEC.Services
 			float p = UnityEngine.Random.value;
 
 			foreach (var traderGetcha in TraderGetchaList.Where(x => x.CurrencyType == currencyType)) {
-				var c = traderGetcha.Chance;
+				var chance = traderGetcha.Chance;
 				if (traderGetcha.IsRank5() && currencyType == Currency.Gem) {
-					float a = TraderChanceAddAmount;
+					float bonus = TraderChanceAddAmount;
 					if (HasPlayerCustomSkill(302)) {
-						a += GetPlayerCustomSkillAmount(302, traderGetcha.TraderRank);
+						bonus += GetPlayerCustomSkillAmount(302, traderGetcha.TraderRank);
 					}
 					if (HasDecorationSkill(407)) {
-						a += GetDecorationSkillAmount(407, traderGetcha.TraderRank);
+						bonus += GetDecorationSkillAmount(407, traderGetcha.TraderRank);
 					}
-					// The bonus only scales the chance up. Example: a base of 0.02 with a = 0.5
+					// The bonus only scales the chance up. Example: a base of 0.02 with bonus = 0.5
 					// becomes 0.03.
-					if (a > 0) {
-						c *= (1 + a);
+					if (bonus > 0) {
+						chance *= (1 + bonus);
 					}
 				}
 
-				if (p <= c) {
+				if (p <= chance) {
 					// Until every distinct trader is owned, only unowned traders of the rolled
 					// rank are eligible, while that rank has any left.
 					if (UserTraderList.Count(x => x.IsOwned) < GeneralConfig.DistinctTraderCount && TraderList.Any(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned)) {
@@ -458,11 +458,11 @@ namespace IXNETEC.Services
 			else {
 				// A stored 2 selects zhtw and a stored 3 selects zhcn. Any other value falls back
 				// to English.
-				int l = PlayerPrefs.GetInt(LANGUAGE_SETTING);
-				if (l == 2) {
+				int storedLanguage = PlayerPrefs.GetInt(LANGUAGE_SETTING);
+				if (storedLanguage == 2) {
 					SetLang(Translation.Language.zhtw, save: false);
 				}
-				else if (l == 3) {
+				else if (storedLanguage == 3) {
 					SetLang(Translation.Language.zhcn, save: false);
 				}
 				else {
@@ -747,10 +747,10 @@ namespace IXNETEC.Services
 					case Tutorial.BuyPlayerInvestmentButton:
 						// Finishing this tutorial resets investment 201 to its minimum price and a
 						// full refresh timer.
-						var player = GetUserPlayerInvestment(201);
-						player.CurrentPrice = player.PlayerInvestment.MinPrice;
-						player.RemainRefreshTime = player.PlayerInvestment.InvestmentRefreshTime;
-						UserPlayerInvestmentDao.Save(player);
+						var userPlayerInvestment = GetUserPlayerInvestment(201);
+						userPlayerInvestment.CurrentPrice = userPlayerInvestment.PlayerInvestment.MinPrice;
+						userPlayerInvestment.RemainRefreshTime = userPlayerInvestment.PlayerInvestment.InvestmentRefreshTime;
+						UserPlayerInvestmentDao.Save(userPlayerInvestment);
 						break;
 					case Tutorial.NinethTraderDialog:
 						CheckStartTutorial(Tutorial.TraderDetailButton);
