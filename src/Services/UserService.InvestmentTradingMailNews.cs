@@ -483,16 +483,16 @@ namespace IXNETEC.Services
         /// <summary>
         /// Reads the same flag that UpdateAdsEnabled sets.
         /// </summary>
-        public bool AbsEnabled
+        public bool AdsEnabled
         {
             get
             {
-                return _adsEabled;
+                return _adsEnabled;
             }
         }
         public void UpdateAdsEnabled(bool flag)
         {
-            _adsEabled = flag;
+            _adsEnabled = flag;
         }
         #endregion
         #region UserMail
@@ -555,7 +555,7 @@ namespace IXNETEC.Services
                     // chances 1, 3 and 6 with a random value of 0.5 give an index of 5, so after
                     // subtracting 1 and 3 the third mail is chosen. If nothing is picked, the mail
                     // is left unchanged.
-                    if (!_adsEabled || noAds)
+                    if (!_adsEnabled || noAds)
                     {
                         var noAdsSum = MailList.Where(x => !x.WatchAds).Sum(x => x.Chance);
                         var indexNoAds = UnityEngine.Random.value * noAdsSum;

@@ -169,7 +169,7 @@ namespace IXNETEC.Services
         private object _traderInvestmentLock = new object();
 
         private int _initTime;
-        private bool _adsEabled = true;
+        private bool _adsEnabled = true;
 
         //Mail
         private List<Mail> _MailList;

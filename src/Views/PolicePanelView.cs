@@ -139,7 +139,7 @@ namespace IXNETEC.Views
 
             // The ad option is offered only after a failed bribe, once, and only when ads are
             // enabled.
-            AdsButton.gameObject.SetActive(UserPolice.ActionType == "BribeFail" && !UserPolice.AdsWatched && UserService.AbsEnabled);
+            AdsButton.gameObject.SetActive(UserPolice.ActionType == "BribeFail" && !UserPolice.AdsWatched && UserService.AdsEnabled);
             RejectButton.gameObject.SetActive(UserPolice.ActionType == "Active");
             BribeButton.gameObject.SetActive(UserPolice.ActionType == "Active");
             ConfirmButton.gameObject.SetActive(UserPolice.ActionType != "Active");
