@@ -636,10 +636,9 @@ namespace IXNETEC.Services
 
         public int GetOwnedDecorationTheme(int themeId)
         {
-            var count = UserDecorationList
+            return UserDecorationList
                 .Where(x => x.Decoration.ThemeId == themeId && x.Owned)
                 .Count();
-            return count;
         }
 
         public Decoration GetDecoration(int decorationId)

@@ -196,8 +196,7 @@ namespace IXNETEC.Services
 				// and stored.
 				if (_UserStats == null)
 				{
-					var result = UserStatsDao.GetAll().ToList();
-					_UserStats = result.FirstOrDefault();
+					_UserStats = UserStatsDao.GetAll().ToList().FirstOrDefault();
 
 					if (_UserStats == null)
 					{
@@ -353,8 +352,7 @@ namespace IXNETEC.Services
 			{
 				if (_UserData == null)
 				{
-					var result = UserDataDao.GetAll().ToList();
-					_UserData = result.FirstOrDefault();
+					_UserData = UserDataDao.GetAll().ToList().FirstOrDefault();
 
 					if (_UserData == null)
 					{

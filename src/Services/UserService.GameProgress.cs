@@ -762,8 +762,7 @@ namespace IXNETEC.Services
                                 // Automated trading pays the buff amount times the tap upgrade
                                 // multiplier every second, as if the player tapped that many
                                 // times; like a tap's, the coins are credited when the pop ends.
-                                var earnCoin = (int)(userBuff.Amount * CoinTap.CurrentSkillUpgrade.Amount);
-                                UserPlayer.PopEarnCoin = earnCoin;
+                                UserPlayer.PopEarnCoin = (int)(userBuff.Amount * CoinTap.CurrentSkillUpgrade.Amount);
                                 break;
                         }
 

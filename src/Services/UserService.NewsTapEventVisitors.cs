@@ -119,8 +119,7 @@ namespace IXNETEC.Services
             var news = NewsList.Where(x => x.NewsType == "StartGame").OrderBy(x => UnityEngine.Random.value).FirstOrDefault();
             // Assumes at least one "StartGame" news item exists; otherwise news is null and
             // reading NewsId throws. This record is not saved or queued.
-            var startupRecord = new UserNewsRecord{News = news, NewsId = news.NewsId};
-            UserData.CurrentNewsRecord = startupRecord;
+            UserData.CurrentNewsRecord = new UserNewsRecord{News = news, NewsId = news.NewsId};
         }
 
         public void ClearCurrentNewsRecord()

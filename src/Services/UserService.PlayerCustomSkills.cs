@@ -81,8 +81,7 @@ namespace IXNETEC.Services
                 if (_playerCustomDictionary == null)
                 {
                     _playerCustomDictionary = new Dictionary<int, PlayerCustom>();
-                    var list = PlayerCustomDao.GetAll();
-                    foreach (var item in list)
+                    foreach (var item in PlayerCustomDao.GetAll())
                     {
                         _playerCustomDictionary[item.PlayerCustomId] = item;
 
@@ -158,8 +157,7 @@ namespace IXNETEC.Services
                 if (_userPlayerCustomDictionary == null)
                 {
                     _userPlayerCustomDictionary = new Dictionary<int, UserPlayerCustom>();
-                    var list = UserPlayerCustomDao.GetAll();
-                    foreach (var item in list)
+                    foreach (var item in UserPlayerCustomDao.GetAll())
                     {
                         _userPlayerCustomDictionary[item.PlayerCustomId] = item;
 
@@ -436,8 +434,7 @@ namespace IXNETEC.Services
 
         private void SetOwned(int playerCustomId)
         {
-            UserPlayerCustom upc = GetUserPlayerCustom(playerCustomId);
-            SetOwned(upc);
+            SetOwned(GetUserPlayerCustom(playerCustomId));
         }
 
         /// <summary>
@@ -864,8 +861,7 @@ namespace IXNETEC.Services
 			UserSkill userSkill = UserSkillList.FirstOrDefault (x => x.SkillId == skillId);
 
 			if (userSkill == null) {
-				Skill playerSkill = GetSkill (skillId);
-				userSkill = CreateUserSkill (playerSkill);
+				userSkill = CreateUserSkill (GetSkill (skillId));
 			}
 			return userSkill;
 		}
@@ -943,10 +939,9 @@ namespace IXNETEC.Services
 		/// </summary>
 		private long GetStepUpgradeUserSkillCost (UserSkill userSkill, int step, int levelOffset = 0)
 		{
-			long Cost = SkillUpgradeList
+			return SkillUpgradeList
 				.Where (x => x.SkillId == userSkill.SkillId && x.Level > userSkill.Level + levelOffset && x.Level <= userSkill.Level + levelOffset + step)
 				.Sum (x => x.CurrencyCost);
-			return Cost;
 
 		}
 

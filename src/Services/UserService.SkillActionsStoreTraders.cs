@@ -90,9 +90,7 @@ namespace IXNETEC.Services
                     // int. This replaces the value UpdateCurrentEarnCoin cached.
                     if(userSkill.SkillId == 106 && userSkill.ActionType == "Active")
                     {
-                        int x = (int)userSkill.CurrentSkillUpgrade.Amount;
-                        
-                        UserPlayer.PopEarnCoin = x;
+                        UserPlayer.PopEarnCoin = (int)userSkill.CurrentSkillUpgrade.Amount;
                     }
                     return;
                 }
@@ -369,8 +367,7 @@ namespace IXNETEC.Services
                 userStoreProductBundle.Purchased = true;
                 UserStoreProductBundleDao.Save(userStoreProductBundle);
 
-                var storeProductBunldeList = GetStoreProductBundleList(storeProductId);
-                foreach (var x in storeProductBunldeList)
+                foreach (var x in GetStoreProductBundleList(storeProductId))
                 {
                     // The branches are checked in this order. A row with Coin, Learning or Gem as
                     // its currency never also grants its trader or decoration.

@@ -76,8 +76,7 @@ namespace IXNETEC.Services
 		}
 
 		public float GetBuffJailTimeReduce(int targetTraderId) {
-			var targetUserTrader = GetUserTrader(targetTraderId);
-			return GetBuffJailTimeReduce(targetUserTrader);
+			return GetBuffJailTimeReduce(GetUserTrader(targetTraderId));
 		}
 
 		/// <summary>
@@ -432,10 +431,8 @@ namespace IXNETEC.Services
 			get {
 				if (_translationDictionary == null) {
 					_translationDictionary = new Dictionary<string, Translation> ();
-					IEnumerable<Translation> translations = TranslationDao.GetAll();
-					foreach (Translation t in translations) {
-						string key = t.En;
-						_translationDictionary[key] = t;
+					foreach (Translation t in TranslationDao.GetAll()) {
+						_translationDictionary[t.En] = t;
 					}
 				}
 
