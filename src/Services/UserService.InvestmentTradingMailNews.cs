@@ -667,11 +667,11 @@ namespace IXNETEC.Services
                     UserPlayer.TriggerPopGem = (int)UserMail.Mail.Amount;
                     if (UserMail.Mail.WatchAds)
                     {
-                        UpdateStatsAction(PlayerStatsType.MailWithVideoGems, (int)UserPlayer.TriggerPopGem);
+                        UpdateStatsAction(PlayerStatsType.MailWithVideoGems, UserPlayer.TriggerPopGem);
                     }
                     else
                     {
-                        UpdateStatsAction(PlayerStatsType.MailWithoutVideoGems, (int)UserPlayer.TriggerPopGem);
+                        UpdateStatsAction(PlayerStatsType.MailWithoutVideoGems, UserPlayer.TriggerPopGem);
                     }
                     break;
             }
