@@ -280,9 +280,9 @@ namespace IXNETEC.Services
                     else
                     {
                         // Persists the tap event only when the remaining time is a multiple of
-                        // NEWS_RECORD_COUNT, to limit writes; a crash can lose up to that many
+                        // 10, to limit writes; a crash can lose up to that many
                         // seconds of countdown.
-                        if (UserTapEvent.ActionRemainTime % NEWS_RECORD_COUNT == 0)
+                        if (UserTapEvent.ActionRemainTime % 10 == 0)
                         {
                             UserTapEventDao.Save(UserTapEvent);
                         }
@@ -679,7 +679,7 @@ namespace IXNETEC.Services
 
                     // This runs after the refresh, so the save also fires at zero, right after
                     // RemainRefreshTime has expired.
-                    if (userPlayerInvestment.RemainRefreshTime % NEWS_RECORD_COUNT == 0)
+                    if (userPlayerInvestment.RemainRefreshTime % 10 == 0)
                     {
                         UserPlayerInvestmentDao.Save(userPlayerInvestment);
                     }
@@ -929,7 +929,7 @@ namespace IXNETEC.Services
                         userDecorationType.EarnCurrencyRemainTime = userDecorationType.Decoration.EarnCooldownTime;
                     }
 
-                    if (userDecorationType.EarnCurrencyRemainTime % NEWS_RECORD_COUNT == 0)
+                    if (userDecorationType.EarnCurrencyRemainTime % 10 == 0)
                     {
                         UserDecorationTypeDao.Save(userDecorationType);
                     }
@@ -953,7 +953,7 @@ namespace IXNETEC.Services
                         userStoreProductBundle.RemainTime -= 1;
                     }
 
-                    if (userStoreProductBundle.RemainTime % NEWS_RECORD_COUNT == 0)
+                    if (userStoreProductBundle.RemainTime % 10 == 0)
                     {
                         UserStoreProductBundleDao.Save(userStoreProductBundle);
                     }
