@@ -113,7 +113,7 @@ namespace IXNETEC.Views
                     // MovementSpeed * 0.25 / distance. With speed 100 and distance 5 it is 5, so
                     // with a fixed step of 0.02 each tick adds 0.1 and the leg takes about 10
                     // ticks, the same speed over any length.
-                    float duration = MovementSpeed * SPEED_MULTIPLIER / (float)distance;
+                    float duration = MovementSpeed * SPEED_MULTIPLIER / distance;
                     float step = duration * Time.fixedDeltaTime;
                     float t = 0f;
 

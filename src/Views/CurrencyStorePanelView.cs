@@ -19,7 +19,7 @@ namespace IXNETEC.Views {
     /// </summary>
     public void Init(string currencyType, long currencyCost) {
       _currencyType = currencyType;
-      var userCurrency = (long)0;
+      long userCurrency = 0;
       switch (currencyType) {
         case "Coin":
           userCurrency = UserService.UserData.UserCoin;

@@ -38,55 +38,55 @@ namespace IXNETEC.Views
         {
             switch(decorationType)
             {
-                case (string)"Computer":
+                case "Computer":
                 {
                     return 1;
                 }
-                case (string)"Desk":
+                case "Desk":
                 {
                     return 2;
                 }
-                case (string)"Chair":
+                case "Chair":
                 {
                     return 3;
                 }
-                case (string)"Boss Spot":
+                case "Boss Spot":
                 {
                     return 4;
                 }
-                case (string)"Boss Fail Spot":
+                case "Boss Fail Spot":
                 {
                     return 5;
                 }
-                case (string)"Fortune Spot":
+                case "Fortune Spot":
                 {
                     return 6;
                 }
-                case (string)"Entertainment":
+                case "Entertainment":
                 {
                     return 7;
                 }
-                case (string)"Decoration Piece":
+                case "Decoration Piece":
                 {
                     return 8;
                 }
-                case (string)"Wall Piece":
+                case "Wall Piece":
                 {
                     return 9;
                 }
-                case (string)"Office Piece":
+                case "Office Piece":
                 {
                     return 10;
                 }
-                case (string)"Office Companion":
+                case "Office Companion":
                 {
                     return 11;
                 }
-                case (string)"Mat":
+                case "Mat":
                 {
                     return 12;
                 }
-                case (string)"Background":
+                case "Background":
                 {
                     return 13;
                 }

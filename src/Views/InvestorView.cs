@@ -142,7 +142,7 @@ namespace IXNETEC.Views
 				else
 				{
 					float distance = (node.IsoSpot.Position - prevPosition).magnitude;
-					float duration = MovementSpeed * SPEED_MULTIPLIER / (float)distance;
+					float duration = MovementSpeed * SPEED_MULTIPLIER / distance;
 					float step = duration * Time.fixedDeltaTime;
 					float t = 0f;
 					
