@@ -35,7 +35,7 @@ namespace IXNETEC.Views
 					// starts from here.
 					IsoSpot firstSpot = CharacterPath[CharacterPathType.ComeTransition].First().IsoSpot;
 					IsoObject.AssignSpot(firstSpot);
-					IsoObject.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+					IsoObject.transform.localEulerAngles = FACE_RIGHT;
 					CharacterAnimator.Play("StandIdleBack", true);
 					
 					break;

@@ -37,7 +37,7 @@ namespace IXNETEC.Views
 				case "Cooldown":
 					IsoSpot firstSpot = CharacterPath[CharacterPathType.ComeTransition].First().IsoSpot;
 					IsoObject.AssignSpot(firstSpot);
-					IsoObject.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+					IsoObject.transform.localEulerAngles = FACE_RIGHT;
 					CharacterAnimator.Play("StandIdleBack", true);
 					break;
 				
@@ -56,7 +56,7 @@ namespace IXNETEC.Views
 					SoundManager.PlayMusic("background_music_tap_event");
 					IsoSpot lastSpot = CharacterPath[CharacterPathType.LeaveTransition].First().IsoSpot;
 					IsoObject.AssignSpot(lastSpot);
-					IsoObject.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+					IsoObject.transform.localEulerAngles = FACE_RIGHT;
 					CharacterAnimator.Play("StandIdleBack", true);
 
 					break;
