@@ -48,9 +48,9 @@ namespace IXNETEC.Views
                     DecorationImage.sprite = ViewManager.MapAtlas.GetSprite(Decoration.Image + "_front");
                     break;
                 case "Boss Spot":
-                    Sprite inkeaperSprite = ViewManager.MapAtlas.GetSprite(Decoration.Image);
+                    Sprite bossSpotSprite = ViewManager.MapAtlas.GetSprite(Decoration.Image);
 
-                    DecorationImage.sprite = inkeaperSprite != null ? inkeaperSprite : ViewManager.MapAtlas.GetSprite(Decoration.Image + "_chair");
+                    DecorationImage.sprite = bossSpotSprite != null ? bossSpotSprite : ViewManager.MapAtlas.GetSprite(Decoration.Image + "_chair");
 
                     break;
                 default:

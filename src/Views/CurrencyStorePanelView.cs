@@ -34,15 +34,15 @@ namespace IXNETEC.Views {
       if (currencyType == "Gem") {
         // First pack, in list order, whose amount covers the shortfall; e.g. a cost of 500 with
         // 120 held needs a pack of at least 380.
-        var gemPack1 = UserService.StoreProductList.Where(x => x.ProductType == currencyType && x.Amount >= (currencyCost - userCurrency)).FirstOrDefault();
+        var coveringPack = UserService.StoreProductList.Where(x => x.ProductType == currencyType && x.Amount >= (currencyCost - userCurrency)).FirstOrDefault();
         // The largest gem pack is also offered, so the same pack can appear twice when it is also
         // the first that covers the shortfall.
-        var gemPack2 = UserService.StoreProductList.Where(x => x.ProductType == currencyType).OrderByDescending(x => x.Amount).FirstOrDefault();
-        if (gemPack1 != null) {
-          List.Add(CreateElementView(gemPack1));
+        var largestPack = UserService.StoreProductList.Where(x => x.ProductType == currencyType).OrderByDescending(x => x.Amount).FirstOrDefault();
+        if (coveringPack != null) {
+          List.Add(CreateElementView(coveringPack));
         }
-        if (gemPack2 != null) {
-          List.Add(CreateElementView(gemPack2));
+        if (largestPack != null) {
+          List.Add(CreateElementView(largestPack));
         }
       }
       UpdateTranslateText();

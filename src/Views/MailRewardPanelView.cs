@@ -34,7 +34,7 @@ namespace IXNETEC.Views
             var mail = UserService.UserMail.Mail;
             // Any mail type containing "Gem" uses the gem icon; every other type falls back to the
             // coin icon.
-            var currencyName = mail.MailType.Contains("Gem") ? "icon_gem" : "icon_coin";
+            var currencyIconName = mail.MailType.Contains("Gem") ? "icon_gem" : "icon_coin";
 
             // The ad offer and the plain offer are exact opposites: ads show only when the mail
             // asks for them, none has been watched yet and the player has not paid.
@@ -43,7 +43,7 @@ namespace IXNETEC.Views
 
             if (mail.MailType == "CoinDrop" || mail.MailType == "GemDrop")
             {
-                CurrencyIcon.sprite = ViewManager.UIAtlas.GetSprite(currencyName);
+                CurrencyIcon.sprite = ViewManager.UIAtlas.GetSprite(currencyIconName);
 
                 if (mail.MailType == "CoinDrop")
                 {
