@@ -31,9 +31,8 @@ namespace IXNETEC.Views
 		/// </summary>
 		public void Init()
 		{
-			var ss = SC.Resolve<SocialService>();
 			// The button is hidden here and never shown again by this panel.
-			if(!ss.Inited)
+			if(!SC.Resolve<SocialService>().Inited)
 			{
 				SocialAchievementButton.gameObject.SetActive(false);
 			}
@@ -96,8 +95,7 @@ namespace IXNETEC.Views
 
 		public void OnSocialAchievementButtonClick() {
 			Debug.Log("open game center achievement");
-			var ss = SC.Resolve<SocialService>();
-			ss.ShowAchievements();
+			SC.Resolve<SocialService>().ShowAchievements();
 		}
 
 		public override void Close(bool transition = true)

@@ -24,9 +24,8 @@ namespace IXNETEC.Views {
 
     public void UpdateTranslateText() {
       if (StoreProduct != null) {
-        var ntext = UserService.GetTranslatedMessage(StoreProduct.Description);
         // Translated descriptions mark line breaks with the literal token [NEW_LINE].
-        NameText.text = ntext.Replace("[NEW_LINE]", "\n");
+        NameText.text = UserService.GetTranslatedMessage(StoreProduct.Description).Replace("[NEW_LINE]", "\n");
       }
     }
 

@@ -51,8 +51,7 @@ namespace IXNETEC.Views {
     public override void UpdateTranslateText() {
       base.UpdateTranslateText();
       if (_currencyType != null) {
-        var text = UserService.GetTranslatedMessage(_currencyType);
-        TitleText.text = string.Format(UserService.GetTranslatedMessage("Not enough {0}"), text);
+        TitleText.text = string.Format(UserService.GetTranslatedMessage("Not enough {0}"), UserService.GetTranslatedMessage(_currencyType));
       }
       var count = List.Count;
       for (var i = 0; i < count; i++) {

@@ -175,8 +175,7 @@ namespace IXNETEC.Views
                 OnTapEventAmountChanged));
             
             // Player Skills
-            var list = UserService.PlayerSkillList;
-            List = list.Where(x =>
+            List = UserService.PlayerSkillList.Where(x =>
             {
                 return UserService.IsActivePlayerSkill(x);
             }).Select(x =>
