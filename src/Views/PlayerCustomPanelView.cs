@@ -86,17 +86,17 @@ namespace IXNETEC.Views
         _init = true;
 
         //init element lists
-        var _maxElement = 0;
+        var maxElement = 0;
         foreach (var type in PlayerCustomType.PlayerCustomTypeArr)
         {
           var count = UserService.GetPlayerCustomItemTypeCount(type, Gender);
-          if (count > _maxElement)
+          if (count > maxElement)
           {
-            _maxElement = count;
+            maxElement = count;
           }
         }
 
-        for (int i = 0; i < _maxElement; i++)
+        for (int i = 0; i < maxElement; i++)
         {
           var obj = GameObject.Instantiate<GameObject>(PlayerCustomElementPrefab);
           obj.transform.SetParent(Grid.transform);

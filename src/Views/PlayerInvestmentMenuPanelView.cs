@@ -60,19 +60,19 @@ namespace IXNETEC.Views
             else
             {
                 //Check delete for lotcount == 0
-                foreach (var playerInvestment in new List<PlayerInvestmentElementView>(List.Where(x => x.UserPlayerInvestment.LotCount == 0)))
+                foreach (var element in new List<PlayerInvestmentElementView>(List.Where(x => x.UserPlayerInvestment.LotCount == 0)))
                 {
                     // The loop walks a copy of the filtered views, so removing from List inside it
                     // does not break the enumeration.
-                    List.Remove(playerInvestment);
-                    Destroy(playerInvestment.gameObject);
+                    List.Remove(element);
+                    Destroy(element.gameObject);
                 }
                 //Check refresh
-                foreach (var playerInvestment in List)
+                foreach (var element in List)
                 {
                     // Close cleared each element's subscriptions, so the surviving views must
                     // subscribe again before they can show live values.
-                    playerInvestment.Resubscribe();
+                    element.Resubscribe();
                 }
                 //Check remain
                 foreach (var ownedPlayerInvestment in UserService.OwnedPlayerInvestmentList)
@@ -94,9 +94,9 @@ namespace IXNETEC.Views
 
             AnimatedBuyInvestmentButton();
 
-            var layoutGroup = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
+            var layoutRect = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
             // Scrolls the list back to the top on each opening.
-            layoutGroup.anchoredPosition = new Vector2(layoutGroup.anchoredPosition.x, 0f);
+            layoutRect.anchoredPosition = new Vector2(layoutRect.anchoredPosition.x, 0f);
 
 
             // The scroll rect is re-enabled one second after Init. It stays disabled until the
@@ -247,9 +247,9 @@ namespace IXNETEC.Views
         /// </summary>
         public override void Close(bool transition = true)
         {
-            foreach (var playerInvestment in List)
+            foreach (var element in List)
             {
-                playerInvestment.ClearDisposables();
+                element.ClearDisposables();
             }
             base.Close(transition);
         }

@@ -295,15 +295,15 @@ namespace IXNETEC.Views
         /// Stretches a 3-unit-thick line image from pointA to pointB. The pivot sits at its left
         /// middle and the line is rotated by the angle between the points.
         /// </summary>
-        public void SetLine(Image Line, Vector3 pointA, Vector3 pointB)
+        public void SetLine(Image line, Vector3 pointA, Vector3 pointB)
         {
             var difference = pointB - pointA;
-            var _lineImage = Line.rectTransform;
-            _lineImage.sizeDelta = new Vector2(difference.magnitude, 3);
-            _lineImage.pivot = new Vector2(0, 0.5f);
-            _lineImage.localPosition = pointA;
+            var rect = line.rectTransform;
+            rect.sizeDelta = new Vector2(difference.magnitude, 3);
+            rect.pivot = new Vector2(0, 0.5f);
+            rect.localPosition = pointA;
             var angle = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg;
-            _lineImage.rotation = Quaternion.Euler(0, 0, angle);
+            rect.rotation = Quaternion.Euler(0, 0, angle);
         }
 
         public void OnCloseButtonClick()

@@ -171,11 +171,11 @@ namespace IXNETEC.Views
 
         public PlayerSkillElementView CreateElementView(UserSkill userSkill)
         {
-            GameObject gameObject = Instantiate(SkillElementPrefab).gameObject;
-            gameObject.transform.SetParent(SkillElementGrid.transform);
-            gameObject.transform.localScale = Vector3.one;
+            GameObject element = Instantiate(SkillElementPrefab).gameObject;
+            element.transform.SetParent(SkillElementGrid.transform);
+            element.transform.localScale = Vector3.one;
 
-            PlayerSkillElementView view = gameObject.GetComponent<PlayerSkillElementView>();
+            PlayerSkillElementView view = element.GetComponent<PlayerSkillElementView>();
             view.Init(userSkill);
             return view;
         }

@@ -42,8 +42,8 @@ namespace IXNETEC.Views
             }
 
             //Scroll to top
-            var transform = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
-            transform.anchoredPosition = new Vector2(transform.anchoredPosition.x, 0);
+            var content = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x, 0);
 
             UpdateTranslateText();
         }

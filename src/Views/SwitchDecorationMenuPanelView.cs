@@ -19,13 +19,13 @@ namespace IXNETEC.Views
 
         public List<SwitchDecorationElementView> List = new List<SwitchDecorationElementView>();
 
-        private UserDecorationType _currYdt;
+        private UserDecorationType _targetDecorationType;
 
 #region Initialize
 
         public void Init(UserDecorationType targetUserDecorationType)
         {
-            _currYdt = targetUserDecorationType;
+            _targetDecorationType = targetUserDecorationType;
             // Old rows are disposed and destroyed before the list is rebuilt, so no stale
             // subscriptions or objects stay behind.
             foreach (SwitchDecorationElementView view in List)
@@ -52,9 +52,9 @@ namespace IXNETEC.Views
             }
 
             // The title needs a target type, which is only set once Init has run.
-            if (_currYdt != null)
+            if (_targetDecorationType != null)
             {
-                DecorationTypeText.text = UserService.GetTranslatedMessage("Switch") + " " + UserService.GetTranslatedMessage(_currYdt.DecorationType);
+                DecorationTypeText.text = UserService.GetTranslatedMessage("Switch") + " " + UserService.GetTranslatedMessage(_targetDecorationType.DecorationType);
             }
         }
 

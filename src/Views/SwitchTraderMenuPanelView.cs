@@ -45,9 +45,9 @@ namespace IXNETEC.Views
         {
             while (true)
             {
-                foreach (SwitchTraderElementView userTrader in List)
+                foreach (SwitchTraderElementView view in List)
                 {
-                    userTrader.UpdateTraderInfo();
+                    view.UpdateTraderInfo();
                 }
                 yield return new WaitForSeconds(0.5f);
             }

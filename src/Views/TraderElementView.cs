@@ -156,10 +156,10 @@ namespace IXNETEC.Views
             {
                 // Greys the button both when there is no next upgrade and when the player cannot
                 // pay for it.
-                var flag = UserTrader.NextTraderUpgrade != null && UserService.CanSpendCurrency(UserTrader.NextTraderUpgrade.UpgradeCurrencyType, UserTrader.NextTraderUpgrade.UpgradeCurrencyCost);
+                var canUpgrade = UserTrader.NextTraderUpgrade != null && UserService.CanSpendCurrency(UserTrader.NextTraderUpgrade.UpgradeCurrencyType, UserTrader.NextTraderUpgrade.UpgradeCurrencyCost);
                 var text = UserService.GetTranslatedMessage("Level up");
-                UpgradeText.text = flag ? text : "<color=#666666>" + text + "</color>";
-                UpgradeBackground.sprite = flag ? ViewManager.UIAtlas.GetSprite("button_menu_blue") : ViewManager.UIAtlas.GetSprite("button_menu_grey");
+                UpgradeText.text = canUpgrade ? text : "<color=#666666>" + text + "</color>";
+                UpgradeBackground.sprite = canUpgrade ? ViewManager.UIAtlas.GetSprite("button_menu_blue") : ViewManager.UIAtlas.GetSprite("button_menu_grey");
             }
         }
 

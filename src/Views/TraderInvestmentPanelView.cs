@@ -183,10 +183,10 @@ namespace IXNETEC.Views
             }
         }
 
-        public void SetLine(Image Line, Vector3 pointA, Vector3 pointB)
+        public void SetLine(Image line, Vector3 pointA, Vector3 pointB)
         {
             Vector3 differenceVector = pointB - pointA;
-            RectTransform rect = Line.rectTransform;
+            RectTransform rect = line.rectTransform;
             // The line is as wide as the distance between the points and 3 high; the pivot on its
             // left edge lets it rotate around pointA.
             rect.sizeDelta = new Vector2(differenceVector.magnitude, 3);
@@ -210,8 +210,8 @@ namespace IXNETEC.Views
                 _canSpendBuy = true;
             }
 
-            var tmp = UserService.GetTranslatedMessage("Buy");
-            BuyText.text = _canSpendBuy ? tmp : "<color=#666666>" + tmp + "</color>";
+            var buy = UserService.GetTranslatedMessage("Buy");
+            BuyText.text = _canSpendBuy ? buy : "<color=#666666>" + buy + "</color>";
             BuyBackground.sprite = _canSpendBuy ? ViewManager.UIAtlas.GetSprite("button_normal_blue") : ViewManager.UIAtlas.GetSprite("button_normal_grey");
         }
 
@@ -382,10 +382,10 @@ namespace IXNETEC.Views
                     Debug.Log("login and grant permission");
                     // The share goes out only if the login callback reports success; otherwise
                     // nothing is shared.
-                    FacebookService.FacebookLogin((flag) => 
+                    FacebookService.FacebookLogin((success) => 
                     {
                         Debug.Log("share - 1");
-                        if (flag) 
+                        if (success) 
                         {
                             FacebookService.Share(shareTitle, shareDescription, "MELSATRA.CO", link, imageURL); 
                         }

@@ -93,9 +93,9 @@ namespace IXNETEC.Views
         {
             while (true)
             {
-                foreach (TraderElementView userTrader in List)
+                foreach (TraderElementView view in List)
                 {
-                    userTrader.UpdateTraderInfo();
+                    view.UpdateTraderInfo();
                 }
 
                 yield return new WaitForSeconds(0.5f);

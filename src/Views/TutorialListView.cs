@@ -70,10 +70,10 @@ namespace IXNETEC.Views
             {
                 Debug.Log("start tutorial "+userTutorial.TutorialName);
                 // create prefab
-                GameObject me = Resources.Load("Views/UI/Tutorial/"+userTutorial.TutorialName) as GameObject;
-                if (me != null)
+                GameObject prefab = Resources.Load("Views/UI/Tutorial/"+userTutorial.TutorialName) as GameObject;
+                if (prefab != null)
                 {
-                    GameObject obj = Instantiate(me);
+                    GameObject obj = Instantiate(prefab);
                     Debug.Log("load prefab for tutorial " + userTutorial.TutorialName);
                     RectTransform objRect = obj.GetComponent<RectTransform>();
                     // Zero offsets stretch the overlay to fill this view, assuming its anchors are
