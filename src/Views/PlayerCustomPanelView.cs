@@ -427,7 +427,7 @@ namespace IXNETEC.Views
         var upc = UserService.GetUserPlayerCustom(itemList[i]);
         if (upc != null)
         {
-          PlayerCustomElementList[i].Init(upc, PlayerCustomElemenetCallback);
+          PlayerCustomElementList[i].Init(upc, PlayerCustomElementCallback);
           PlayerCustomElementList[i].gameObject.SetActive(true);
 
           // The worn item becomes the selection, but Select() isn't called here. If none is worn,
@@ -441,7 +441,7 @@ namespace IXNETEC.Views
       }
     }
 
-    void PlayerCustomElemenetCallback(PlayerCustomElementView ev)
+    void PlayerCustomElementCallback(PlayerCustomElementView ev)
     {
       // A second tap on the same element has effect only when that item isn't owned. It then
       // cancels the preview and returns to the saved look; a second tap on an owned item does
@@ -550,9 +550,9 @@ namespace IXNETEC.Views
             ImageSkillAmountBg.gameObject.SetActive(true);
             var desc = UserService.GetTranslatedMessage(upc.PlayerCustom.PlayerCustomSkill.Description);
             var skillAmount = upc.PlayerCustom.SkillAmount;
-            var amout = Mathf.Abs(skillAmount);
+            var amount = Mathf.Abs(skillAmount);
             TextDesc.text = string.Empty;
-            TextSkillDesc.text = desc.Replace("[AMOUNT]", amout.ToString());
+            TextSkillDesc.text = desc.Replace("[AMOUNT]", amount.ToString());
             // For example, 5 shows "+5%". A negative amount is turned into a string before
             // formatting, so the "0.0" pattern has no effect and -2.5 shows "-2.5%".
             TextSkillAmount.text = skillAmount >= 0.0f ? string.Format("+{0}%", skillAmount) : string.Format("{0:0.0}%", skillAmount.ToString());
