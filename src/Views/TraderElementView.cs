@@ -205,7 +205,7 @@ namespace IXNETEC.Views
             // Vertical distance from the layout's top to this card, less 4, set as the layout's
             // anchored y so the card sits at the top of the view. ForceUpdateCanvases runs first
             // so positions reflect the current layout.
-            float scrollPos = (float)(scrollRect.transform.InverseTransformPoint(rt.position).y - scrollRect.transform.InverseTransformPoint(transform.position).y - 4);
+            float scrollPos = scrollRect.transform.InverseTransformPoint(rt.position).y - scrollRect.transform.InverseTransformPoint(transform.position).y - 4;
             rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, scrollPos);
         }
     }

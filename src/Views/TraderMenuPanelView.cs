@@ -168,7 +168,7 @@ namespace IXNETEC.Views
 
         public TraderElementView CreateElementView(UserTraderSpot userTraderSpot)
         {
-            GameObject traderView = (GameObject)Instantiate(TraderElementPrefab);
+            GameObject traderView = Instantiate(TraderElementPrefab);
             // The scale is reset after reparenting so the element is not stretched by the grid's
             // scale.
             traderView.transform.SetParent(TraderElementGrid.transform);
