@@ -268,8 +268,7 @@ namespace IXNETEC.Views
       if (_selectedPCEV != null)
       {
         var upc = _selectedPCEV.GetUserPlayerCustom();
-        var canClaim = upc.CanClaim();
-        if (canClaim)
+        if (upc.CanClaim())
         {
           // The button is hidden only after the claim, so the view never hides it for a claim that
           // didn't happen.

@@ -70,8 +70,7 @@ namespace IXNETEC.Views
             StartCoroutine(UpdateCoinTapText());
 
             //Contact container
-            VerticalLayoutGroup verticalLayoutGroup = GetComponentInChildren<VerticalLayoutGroup>();
-            RectTransform innerContainer = verticalLayoutGroup.GetComponent<RectTransform>();
+            RectTransform innerContainer = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
             // Scrolls the list back to the top each time the panel opens.
             innerContainer.anchoredPosition = new Vector2(innerContainer.anchoredPosition.x, 0);
 

@@ -47,8 +47,7 @@ namespace IXNETEC.Views
 
         private void AnimateDialog()
         {
-            String dialog = this.DialogMessage;
-            _dialog = UserService.GetTranslatedMessage(dialog);
+            _dialog = UserService.GetTranslatedMessage(DialogMessage);
             _dialog = _dialog.Replace("[PLAYER_NAME]", UserService.UserData.PlayerName);
             // The percentage placeholder always comes from trader 101's base accuracy.
             _dialog = _dialog.Replace("[PERCENTAGE]", Converters.FloatText(UserService.GetTrader(101).BaseAccuracy * 100f));
