@@ -402,10 +402,10 @@ namespace IXNETEC.Views
         {
             // Three quick 0.02 s fades, half a second apart, step the darkness; fading in ends at
             // 0.75 alpha, fading out ends at 0.
-            FailBackground.DOFade(fadeIn ? SPEED_MULTIPLIER : 0.5f, 0.02f);
+            FailBackground.DOFade(fadeIn ? 0.25f : 0.5f, 0.02f);
             yield return new WaitForSeconds(0.5f);
             
-            FailBackground.DOFade(fadeIn ? 0.5f : SPEED_MULTIPLIER, 0.02f);
+            FailBackground.DOFade(fadeIn ? 0.5f : 0.25f, 0.02f);
             yield return new WaitForSeconds(0.5f);
 
             FailBackground.DOFade(fadeIn ? 0.75f : 0f, 0.02f);
