@@ -69,7 +69,7 @@ namespace IXNETEC.Views
             StopAllCoroutines();
             StartCoroutine(UpdateCoinTapText());
 
-            //Contact container
+            //Content container
             RectTransform innerContainer = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
             // Scrolls the list back to the top each time the panel opens.
             innerContainer.anchoredPosition = new Vector2(innerContainer.anchoredPosition.x, 0);

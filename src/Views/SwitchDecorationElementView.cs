@@ -142,7 +142,7 @@ namespace IXNETEC.Views
         {
             bool isUsing = UserDecoration.DecorationId == TargetUserDecorationType.DecorationId;
 
-            // InUse DontType
+            // InUse Container
             if (isUsing && !TargetUserDecorationType.CanRemove && UserDecoration.Owned)
             {
                 InUseContainer.GetComponent<RectTransform>().anchoredPosition = new Vector2(75f, -1f);
