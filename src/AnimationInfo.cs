@@ -104,11 +104,11 @@ public class AnimationInfo
         public float FPS;
         public Detail[] Details;
 
-        Dictionary<string, int> _detailsIndexDictioanry;
+        Dictionary<string, int> _detailsIndexDictionary;
         float _delay;
         float _timer;
 
-        int _currecntRefFrame;
+        int _currentRefFrame;
         int _maxRefFrame;
 
         public Info()
@@ -117,7 +117,7 @@ public class AnimationInfo
 
         public void Init()
         {
-            this._detailsIndexDictioanry = new Dictionary<string, int>();
+            this._detailsIndexDictionary = new Dictionary<string, int>();
             // FPS of zero or less leaves _delay at 0, and AddTimer then never advances frames.
             if(this.FPS > 0)
             {
@@ -127,7 +127,7 @@ public class AnimationInfo
             {
                 for(int i = 0; i < this.Details.Length; i++)
                 {
-                    this._detailsIndexDictioanry[this.Details[i].Name] = i;
+                    this._detailsIndexDictionary[this.Details[i].Name] = i;
                     this.Details[i].ResetFrame();
                 }
                 // The reference cycle of the tracks set up before Init.
@@ -152,8 +152,8 @@ public class AnimationInfo
                 // 0.25, it advances two frames and keeps 0.05.
                 while(this._timer >= delay)
                 {
-                    if(this._currecntRefFrame < this._maxRefFrame)
-                        this._currecntRefFrame++;
+                    if(this._currentRefFrame < this._maxRefFrame)
+                        this._currentRefFrame++;
 
                     foreach(var detail in this.Details)
                     {
@@ -162,8 +162,8 @@ public class AnimationInfo
                     this._timer -= delay;
                     // The reference frame wraps only when looping. Otherwise it stays capped at
                     // _maxRefFrame.
-                    if(loop && this._currecntRefFrame >= this._maxRefFrame)
-                        this._currecntRefFrame = 0;
+                    if(loop && this._currentRefFrame >= this._maxRefFrame)
+                        this._currentRefFrame = 0;
                 }
             }
         }
@@ -172,9 +172,9 @@ public class AnimationInfo
         {
             if(this.Details != null
                 && this.Details.Length > 0
-                && this._detailsIndexDictioanry != null
-                && this._detailsIndexDictioanry.ContainsKey(name))
-                return this.Details[this._detailsIndexDictioanry[name]];
+                && this._detailsIndexDictionary != null
+                && this._detailsIndexDictionary.ContainsKey(name))
+                return this.Details[this._detailsIndexDictionary[name]];
             else
                 return null;
         }
@@ -219,7 +219,7 @@ public class AnimationInfo
             {
                 detail.Sprites = spriteArr;
                 CalcMaxRefFrame();
-                detail.ResetFrameByRef(this._currecntRefFrame);
+                detail.ResetFrameByRef(this._currentRefFrame);
             }
         }
 

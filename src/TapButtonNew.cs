@@ -58,9 +58,9 @@ public class TapButtonNew : MonoBehaviour
         }
     }
 
-    public void SetCallback(System.Action upDB, System.Action downCB)
+    public void SetCallback(System.Action upCB, System.Action downCB)
     {
-        _upCB = upDB;
+        _upCB = upCB;
         _downCB = downCB;
     }
 
