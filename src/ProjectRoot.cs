@@ -129,10 +129,10 @@ public class ProjectRoot : MonoBehaviour
 
         UserService.InitLanguage();
 
-		var loadingView = GameObject.Find("ViewManager").GetComponent<ViewManager>();
-		if (loadingView.LoadingMessage != null)
+		var viewManager = GameObject.Find("ViewManager").GetComponent<ViewManager>();
+		if (viewManager.LoadingMessage != null)
 		{
-			loadingView.LoadingMessage.text = UserService.GetInitLoadingMessage();
+			viewManager.LoadingMessage.text = UserService.GetInitLoadingMessage();
 		}
 
         StartCoroutine(PreloadUserService());

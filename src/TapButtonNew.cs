@@ -66,7 +66,7 @@ public class TapButtonNew : MonoBehaviour
 
     public void TapDown(BaseEventData bed)
     {
-        bool isAllZero = true;
+        bool allPressed = true;
         var ped = bed as PointerEventData;
         _touchId = ped.pointerId;
 
@@ -80,13 +80,13 @@ public class TapButtonNew : MonoBehaviour
         {
             if (_touchIdArray[i] < 0)
             {
-                isAllZero = false;
+                allPressed = false;
                 break;
             }
         }
         // Once all three slots are pressed the image stops taking raycasts until any one is
         // released.
-        if (isAllZero)
+        if (allPressed)
         {
             _selfImage.raycastTarget = false;
         }
