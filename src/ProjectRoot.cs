@@ -3,6 +3,7 @@ using UnityEngine;
 using Melsatra;
 using Melsatra.Data;
 using Melsatra.FacebookService;
+using IXNETEC.Business;
 using IXNETEC.Managers;
 using IXNETEC.Models;
 using IXNETEC.Services;
@@ -341,7 +342,7 @@ public class ProjectRoot : MonoBehaviour
         if (_firstLaunch)
         {
             // start tutorial for the first time.
-            UserService.CheckStartTutorial("AskForNameDialog");
+            UserService.CheckStartTutorial(Tutorial.AskForNameDialog);
         }
     }
 

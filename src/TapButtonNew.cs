@@ -19,7 +19,7 @@ public class TapButtonNew : MonoBehaviour
     private void Start()
     {
         _selfImage = GetComponent<Image>();
-        _touchIdArray = new int[3];
+        _touchIdArray = new int[ACCEPT_FINGER];
 
         for (int i = 0; i < ACCEPT_FINGER; i++)
         {
