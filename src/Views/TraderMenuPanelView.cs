@@ -59,7 +59,7 @@ namespace IXNETEC.Views
             // Resets the grid to the top each time the panel opens.
             RectTransform gridRect = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
             gridRect.anchoredPosition = new Vector2(gridRect.anchoredPosition.x, 0);
-            // Delayed by 0.2 seconds, presumably so tutorial state set during opening is seen
+            // Delayed by 0.2 seconds, so tutorial state set while the panel opens is seen
             // before scrolling is enabled or locked.
             Invoke("UpdateEnableScrollRect", 0.2f);
             // The coroutine loops forever and is started on every Init, so each open adds another
