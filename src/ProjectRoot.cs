@@ -175,11 +175,10 @@ public class ProjectRoot : MonoBehaviour
         // Waits for preloading to finish before any user data is read or written.
         yield return StartCoroutine(UserService.PreloadAsync());
 
-        // begin db transation
+        // begin db transaction
         Database.Connection.BeginTransaction();
 
-        // Read before InitUserData, which likely creates the first-launch state this check looks
-        // for.
+        // Read before InitUserData; it stays true until InitGame marks the save as inited.
         _firstLaunch = UserService.CheckFirstLaunch();
 
         UserService.InitUserData();
@@ -402,7 +401,7 @@ public class ProjectRoot : MonoBehaviour
         // handler also clears the static connections.
         Database.Disconnect();
 
-        // The true argument appears to request removal of the existing user file.
+        // With overwrite true the user file is built anew from its SQL, which wipes the save.
         Database.GetFilePath("user.gamedata", true);
 
         foreach(var obj in FindObjectsOfType(typeof(GameObject))) {
