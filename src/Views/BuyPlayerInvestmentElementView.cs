@@ -133,7 +133,7 @@ namespace IXNETEC.Views
                 // The lot count is the smaller of the remaining room under the maximum and what
                 // the coins can pay for. For example, with max 10, owned 4, 5000 coins, lot 100
                 // and price 12.5, the result is min(6, 5000 / 1250 = 4) = 4.
-                _allowLotCount = (int)Math.Min((long)(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount), UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
+                _allowLotCount = (int)Math.Min(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount, UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
                 // The cost shown is for the whole Buy Max amount, not for one lot.
                 BuyCostText.text = Converters.ShortenNumberText((long)(_allowLotCount * UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice));
             }
@@ -189,7 +189,7 @@ namespace IXNETEC.Views
 
                 // Same formula as the Buy Max label, so the purchase matches the cost that was
                 // shown.
-                int lot = (int)Math.Min((long)(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount), UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
+                int lot = (int)Math.Min(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount, UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
 
                 UserService.BuyPlayerInvestment(UserPlayerInvestment, lot);
             }

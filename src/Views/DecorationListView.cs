@@ -387,7 +387,7 @@ namespace IXNETEC.Views
 						GameObject entertainmentPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (entertainmentPrefab != null)
 						{
-							GameObject entertainmentObject = GameObject.Instantiate(entertainmentPrefab) as GameObject;
+							GameObject entertainmentObject = GameObject.Instantiate(entertainmentPrefab);
 							entertainmentObject.transform.parent = Entertainment.Transform;
 						}
 					}
@@ -404,7 +404,7 @@ namespace IXNETEC.Views
 						GameObject decorationPiecePrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (decorationPiecePrefab != null)
 						{
-							GameObject decorationPieceObject = GameObject.Instantiate(decorationPiecePrefab) as GameObject;
+							GameObject decorationPieceObject = GameObject.Instantiate(decorationPiecePrefab);
 							decorationPieceObject.transform.parent = DecorationPiece.Transform;
 						}
 					}
@@ -421,7 +421,7 @@ namespace IXNETEC.Views
 						GameObject wallPiecePrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (wallPiecePrefab != null)
 						{
-							GameObject wallPieceObject = GameObject.Instantiate(wallPiecePrefab) as GameObject;
+							GameObject wallPieceObject = GameObject.Instantiate(wallPiecePrefab);
 							wallPieceObject.transform.parent = WallPiece.Transform;
 						}
 					}
@@ -438,7 +438,7 @@ namespace IXNETEC.Views
 						GameObject officePiecePrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (officePiecePrefab != null)
 						{
-							GameObject officePieceObject = GameObject.Instantiate(officePiecePrefab) as GameObject;
+							GameObject officePieceObject = GameObject.Instantiate(officePiecePrefab);
 							officePieceObject.transform.parent = OfficePiece.Transform;
 						}
 					}
@@ -456,7 +456,7 @@ namespace IXNETEC.Views
 						GameObject officeCompanionPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (officeCompanionPrefab != null)
 						{
-							GameObject officeCompanionObject = GameObject.Instantiate(officeCompanionPrefab) as GameObject;
+							GameObject officeCompanionObject = GameObject.Instantiate(officeCompanionPrefab);
 							officeCompanionObject.transform.parent = OfficeCompanion.Transform;
 						}
 					}
@@ -517,7 +517,7 @@ namespace IXNETEC.Views
 						GameObject fortuneSpotPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (fortuneSpotPrefab != null)
 						{
-							GameObject fortuneSpotObject = GameObject.Instantiate(fortuneSpotPrefab) as GameObject;
+							GameObject fortuneSpotObject = GameObject.Instantiate(fortuneSpotPrefab);
 							fortuneSpotObject.transform.parent = FortuneSpot.Transform;
 							// Keeps this instance as the anchor for fortune spot effects. If no
 							// prefab loads, the previous transform is kept even though its object
@@ -539,7 +539,7 @@ namespace IXNETEC.Views
 						GameObject matPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (matPrefab != null)
 						{
-							GameObject matObject = GameObject.Instantiate(matPrefab) as GameObject;
+							GameObject matObject = GameObject.Instantiate(matPrefab);
 							matObject.transform.parent = Mat.Transform;
 						}
 					}
@@ -583,7 +583,7 @@ namespace IXNETEC.Views
 						GameObject bossFailSpotPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (bossFailSpotPrefab != null)
 						{
-							GameObject bossFailSpotObject = GameObject.Instantiate(bossFailSpotPrefab) as GameObject;
+							GameObject bossFailSpotObject = GameObject.Instantiate(bossFailSpotPrefab);
 							bossFailSpotObject.transform.parent = BossFailSpot.Transform;
 						}
 					}
@@ -600,7 +600,7 @@ namespace IXNETEC.Views
 						GameObject backgroundPrefab = Resources.Load("Decorations/" + userDecorationType.Decoration.Prefab) as GameObject;
 						if (backgroundPrefab != null)
 						{
-							GameObject backgroundObject = GameObject.Instantiate(backgroundPrefab) as GameObject;
+							GameObject backgroundObject = GameObject.Instantiate(backgroundPrefab);
 							backgroundObject.transform.parent = Background.Transform;
 						}
 					}

@@ -66,7 +66,7 @@ namespace IXNETEC.Views
     
     public NewsElementView CreateElementView(UserNewsRecord userNewsRecord)
     {
-      var elementObj = (GameObject)Instantiate(NewsElementPrefab);
+      var elementObj = Instantiate(NewsElementPrefab);
       elementObj.transform.SetParent(NewsElementGrid.transform);
       // Reset after reparenting, because SetParent keeps the world scale and the grid's scale
       // would distort the row.
