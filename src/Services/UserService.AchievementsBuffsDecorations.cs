@@ -653,22 +653,16 @@ namespace IXNETEC.Services
 
         public void BuyDecoration(Decoration decoration, bool fromDecorationTrader = false)
         {
-            if (fromDecorationTrader)
-            {
-                SpendCurrency(decoration.CurrencyType, GetDecorationDiscountPrice(decoration));
-            }
-            else
-            {
-                SpendCurrency(decoration.CurrencyType, decoration.CurrencyAmount);
-            }
+            long price = fromDecorationTrader ? GetDecorationDiscountPrice(decoration) : decoration.CurrencyAmount;
+            SpendCurrency(decoration.CurrencyType, price);
             
             if (decoration.CurrencyType == "Coin")
             {
-                UpdateStatsAction("DecorationCoinSpent", fromDecorationTrader ? GetDecorationDiscountPrice(decoration) : decoration.CurrencyAmount);
+                UpdateStatsAction("DecorationCoinSpent", price);
             }
             else if (decoration.CurrencyType == "Gem")
             {
-                UpdateStatsAction("DecorationGemSpent", fromDecorationTrader ? GetDecorationDiscountPrice(decoration) : decoration.CurrencyAmount);
+                UpdateStatsAction("DecorationGemSpent", price);
             }
             var userDecoration = GetUserDecoration(decoration.DecorationId);
             userDecoration.Owned = true;
