@@ -317,10 +317,10 @@ namespace IXNETEC.Services
 				if (p <= chance) {
 					// Until every distinct trader is owned, only unowned traders of the rolled
 					// rank are eligible, while that rank has any left.
-					if (UserTraderList.Count(x => x.IsOwned) < GeneralConfig.DistinctTraderCount && TraderList.Any(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned)) {
-						trader = TraderList.Where(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned).OrderBy(x => UnityEngine.Random.value).First();
+					if (UserTraderList.Count(x => x.IsOwned) < GeneralConfig.DistinctTraderCount) {
+						trader = TraderList.Where(x => x.TraderRank == traderGetcha.TraderRank && !GetUserTraderByTraderId(x.TraderId).IsOwned).OrderBy(x => UnityEngine.Random.value).FirstOrDefault();
 					}
-					else {
+					if (trader == null) {
 						trader = TraderList.Where(x => x.TraderRank == traderGetcha.TraderRank).OrderBy(x => UnityEngine.Random.value).First();
 					}
 
