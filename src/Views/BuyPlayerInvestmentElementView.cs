@@ -130,10 +130,7 @@ namespace IXNETEC.Views
 
             if (_canSpendBuy)
             {
-                // The lot count is the smaller of the remaining room under the maximum and what
-                // the coins can pay for. For example, with max 10, owned 4, 5000 coins, lot 100
-                // and price 12.5, the result is min(6, 5000 / 1250 = 4) = 4.
-                _allowLotCount = (int)Math.Min(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount, UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
+                _allowLotCount = GetBuyMaxLotCount();
                 // The cost shown is for the whole Buy Max amount, not for one lot.
                 BuyCostText.text = Converters.ShortenNumberText((long)(_allowLotCount * UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice));
             }
@@ -162,6 +159,16 @@ namespace IXNETEC.Views
             }
         }
 
+        /// <summary>
+        /// The Buy Max lot count: the smaller of the remaining room under the maximum and what
+        /// the coins can pay for. For example, with max 10, owned 4, 5000 coins, lot 100 and
+        /// price 12.5, the result is min(6, 5000 / 1250 = 4) = 4.
+        /// </summary>
+        private int GetBuyMaxLotCount()
+        {
+            return (int)Math.Min(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount, UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
+        }
+
         public void OnInvestmentButtonClick()
         {
             // Locked rows ignore taps. Only unlocked investments open the detail view.
@@ -187,9 +194,9 @@ namespace IXNETEC.Views
             {
 				SoundManager.PlayButtonBuy();
 
-                // Same formula as the Buy Max label, so the purchase matches the cost that was
+                // The same count as the Buy Max label, so the purchase matches the cost that was
                 // shown.
-                int lot = (int)Math.Min(UserService.GetMaxLot(UserPlayerInvestment.PlayerInvestment) - UserPlayerInvestment.LotCount, UserService.UserData.UserCoin / Math.Max(1L, (long)(UserPlayerInvestment.PlayerInvestment.Lot * UserPlayerInvestment.CurrentPrice)));
+                int lot = GetBuyMaxLotCount();
 
                 UserService.BuyPlayerInvestment(UserPlayerInvestment, lot);
             }
